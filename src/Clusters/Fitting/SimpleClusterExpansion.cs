@@ -1,0 +1,18 @@
+using System;
+using Atomic.Scripting;
+
+namespace Atomic.Clusters.Fitting
+{
+	[Serializable]
+	public class SimpleClusterExpansion
+	{
+		private SimpleClusterExpansion()
+		{
+		}
+
+		public void RUn()
+		{
+			
+		}
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace Atomic.Libraries
+{
+    [Serializable]
+    public class CommandLineParser
+    {
+        public CommandLineParser(string[] args)
+        {
+        }
+
+        public void Finish()
+        {
+            throw new NotSupportedException("Unsupported command line arguments.");
+        }
+    }
+}

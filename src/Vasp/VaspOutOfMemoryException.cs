@@ -1,0 +1,11 @@
+namespace Atomic.Vasp
+{
+	[System.Serializable]
+	public class VaspOutOfMemoryException : VaspException
+	{
+		public VaspOutOfMemoryException()
+			: base(VaspExitCode.ErrorOutOfMemory)
+		{
+		}
+	}
+}
