@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Atomic.Libraries;
-using Atomic.Libraries.Algorithms.Sorting;
 using Atomic.Libraries.Mathematics;
 using Atomic.Structures;
 

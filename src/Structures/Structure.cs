@@ -18,8 +18,6 @@ using System.Diagnostics;
 
 using Atomic.Libraries;
 using Atomic.Libraries.Mathematics;
-using Atomic.Libraries.Mathematics.Functions;
-using Atomic.Libraries.Mathematics.Optimization;
 
 using Atomic.Structures;
 using Atomic.Interfaces;

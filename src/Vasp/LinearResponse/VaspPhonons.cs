@@ -4,7 +4,6 @@ using System.IO;
 using Atomic.Interfaces.Phonopy;
 using Atomic.Interfaces.Yphon;
 using Atomic.Libraries;
-using Atomic.Libraries.FileFormats;
 using Atomic.Libraries.Mathematics;
 using Atomic.Phonons;
 using Atomic.Structures;
