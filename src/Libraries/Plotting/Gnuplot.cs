@@ -24,6 +24,7 @@ namespace Atomic.Libraries.Plotting
                                                                   "plot.gnu")))
                 {
                     var commands = new List<string>();
+                    var ends = new List<Functions.IPoint>();
                     int index = 0;
                     foreach (var plot in plots)
                     {
@@ -31,6 +32,7 @@ namespace Atomic.Libraries.Plotting
                         if (plot is Arrow)
                         {
                             var arrow = (Arrow)plot;
+                            ends.AddRange(new[] { arrow.Point1, arrow.Point2 });
                             if (arrow.Head)
                             {
                                 writer.WriteLine(
@@ -68,6 +70,13 @@ namespace Atomic.Libraries.Plotting
                             }
                             index++;
                         }
+                    }
+
+                    if (commands.Count == 0)
+                    {
+                        // arrows alone: plot their ends as dots, which give gnuplot the ranges
+                        WriteData(new DataPlot(ends), Path.Combine(tempDirectory.Directory.FullName, "0.data"));
+                        commands.Add("'0.data' using 1:2 with dots notitle");
                     }
 
                     // write plot command

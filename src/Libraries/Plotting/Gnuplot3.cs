@@ -83,7 +83,7 @@ namespace Atomic.Libraries.Plotting
 					}
 
 					writer.WriteLine("set ticslevel 0");
-					writer.WriteLine("splot " + string.Join(", ", plot));
+					writer.WriteLine("splot " + (plot.Count > 0 ? string.Join(", ", plot) : "NaN notitle"));
 					writer.WriteLine("pause -1 \"Press return to continue...\"");
                 
 					writer.Close();
