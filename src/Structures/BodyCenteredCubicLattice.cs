@@ -107,6 +107,23 @@ namespace Atomic.Structures
             // As far as knowing the graphical representation, the atomistic structure will suffice.
 
             lattice = null;
+
+            const double tolerance = 1e-7;
+
+            // Each primitive vector is a0 √3 / 2 long, so the norm of the map is 3 a0 / 2.
+            Lattice l = new Lattice(basis, a, b, c);
+            double a0 = SpaceMatrix.Norm(l.PhysicalMap) / 1.5;
+
+            if (a0 <= tolerance) // Can't be negative or zero.
+                return false;
+
+            foreach (SpaceMatrix m in new SpaceMatrix[] { SpaceMatrix.Identity, new SpaceMatrix(0, 0, 1, 0, 1, 0, -1, 0, 0), new SpaceMatrix(0, 0, 1, 1, 0, 0, 0, 1, 0) })
+            {
+                lattice = new BodyCenteredCubicLattice(basis, a0, m);
+                if (SpaceMatrix.Norm(l.PhysicalMap - lattice.PhysicalMap) < tolerance)
+                    return true;
+            }
+
             return false;
         }
 

@@ -64,13 +64,13 @@ namespace Atomic.Structures.Symmetries
 		{
 			return new double[] { 
 					lattice.A.PhysicalCoordinates[0], 
-					lattice.A.PhysicalCoordinates[1], 
-					lattice.A.PhysicalCoordinates[2], 
 					lattice.B.PhysicalCoordinates[0], 
-					lattice.B.PhysicalCoordinates[1], 
-					lattice.B.PhysicalCoordinates[2], 
 					lattice.C.PhysicalCoordinates[0], 
+					lattice.A.PhysicalCoordinates[1], 
+					lattice.B.PhysicalCoordinates[1], 
 					lattice.C.PhysicalCoordinates[1], 
+					lattice.A.PhysicalCoordinates[2], 
+					lattice.B.PhysicalCoordinates[2], 
 					lattice.C.PhysicalCoordinates[2] };
 		}
 
