@@ -203,9 +203,8 @@ namespace Atomic.Thermodynamics.Electrons
 
           a0[i] = y[i];
           a1[i] = f0;
-          a2[i] = f20;
-          a3[i] = (3.0 * (y[i + 1] - a0[i]) - (2.0 * a1[i] + f1) * t) / (t * t);
-          a4[i] = (f1 - a1[i] - 2.0 * a2[i] * t) / (3.0 * t * t);
+          a2[i] = (3.0 * (y[i + 1] - a0[i]) - (2.0 * a1[i] + f1) * t) / (t * t);
+          a3[i] = (f1 - a1[i] - 2.0 * a2[i] * t) / (3.0 * t * t);
           f0 = f1;
         }
 

@@ -192,14 +192,14 @@ namespace Atomic.Thermodynamics.Electrons
 				for (var i = 0; i < n; i++)
 				{
 					var t = t0 + i * delta;
-					double f, cv;
-					Compute(t, out f, out cv);
-					entries.Add(new ThermalPropertiesEntry(t, f, 12345, cv));
+					double f, s, cv;
+					Compute(t, out f, out s, out cv);
+					entries.Add(new ThermalPropertiesEntry(t, f, s, cv));
 				}
 				return new ThermalProperties(entries);
 			}
 
-			private void Compute(double t, out double f, out double cv)
+			private void Compute(double t, out double f, out double s, out double cv)
 			{
 				var fermiLevel = FindFermiLevel(t);
 
@@ -228,7 +228,7 @@ namespace Atomic.Thermodynamics.Electrons
 				var e2 = fermiLevel - 20 * k * t;
 				var step = (e1 - e2) / 200;
 
-				var s = 0.0;
+				s = 0.0;
 				cv = 0.0;
 
 				for (i = 0; i < 200; i++)
