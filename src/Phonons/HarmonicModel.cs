@@ -35,7 +35,7 @@ namespace Atomic.Phonons
 			foreach (var p in points)
 			{
 				var omega = 2 * Math.PI * p.Frequency * 1E+12;
-				var n = p.Density / 1E+12;
+				var n = p.Density / (2 * Math.PI * 1E+12);
 
 				var x = hBar * omega / (2 * kb * t);
 				var sinh = Math.Sinh(x);

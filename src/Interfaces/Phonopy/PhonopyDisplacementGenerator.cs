@@ -77,7 +77,7 @@ namespace Atomic.Interfaces.Phonopy
                     }
                 }
 
-                return new PhonopyDisplacementGenerator(new RawDataFile(directory.Directory.AddFile("disp.yaml")), VaspPoscar.Read(directory.Directory.AddFile("SPOSCAR")), displacedStructures);
+                return new PhonopyDisplacementGenerator(new RawDataFile(directory.Directory.AddFile("phonopy_disp.yaml")), VaspPoscar.Read(directory.Directory.AddFile("SPOSCAR")), displacedStructures);
             }
         }
 

@@ -33,7 +33,7 @@ namespace Atomic.Thermodynamics.QuasiHarmonicModels
 
 			string[] lines = File.ReadAllLines(directory.AddFile("e-v.dat").FullName);
 			int c = (lines.Length - 1) / 2;
-			for (int i = -c; i <= c; i++)
+			for (int i = -c; i < lines.Length - c; i++)
 			{
 				string line = lines[c + i];
 				while (line.Contains("  "))
@@ -74,7 +74,7 @@ namespace Atomic.Thermodynamics.QuasiHarmonicModels
 			int c = (VolumeEntries.Count - 1) / 2;
 
 			List<string> thermalFiles = new List<string>();
-			for (int i = -c; i <= c; i++)
+			for (int i = -c; i < VolumeEntries.Count - c; i++)
 				thermalFiles.Add("thermal_properties.yaml-" + i.ToString());
 
 			using (TempDirectory directory = new TempDirectory())
