@@ -3,10 +3,12 @@ using System.Collections.Generic;
 using Atomic.Libraries.Mathematics;
 using System.IO;
 using Atomic.Interfaces.Phonopy;
+using Atomic.Interfaces.Yphon;
 using Atomic.Libraries;
 using Atomic.Phonons;
 using Atomic.Structures;
 using Atomic.Thermodynamics.QuasiHarmonicModels;
+using Atomic.Vasp.LinearResponse;
 using Xunit;
 
 namespace Atomic.Tests
@@ -22,6 +24,72 @@ namespace Atomic.Tests
 			for (var i = 0; i <= 500; i++)
 				points.Add(new PhononStateDensityPoint(nuD * i / 500, 9 * nuD * nuD * i * i / 250000 / Math.Pow(nuD, 3)));
 			return new PhononStateDensity(points);
+		}
+
+		// Force constants of fcc Al in phonopy's 2x2x2 supercell, through the VASP stand-in.
+		static VaspLinearResponseResult Aluminium()
+		{
+			var structure = Structure.CreateFaceCenteredCubicStructure(4.05, "Al", SpaceVector.Zero);
+			return new VaspLinearResponseProblem { Structure = PhonopyDisplacementGenerator.Generate(structure, 2, 2, 2).SuperStructure }.RunLinearResponse();
+		}
+
+		static double Integral(PhononStateDensity density, Func<double, double> weight)
+		{
+			var sum = 0.0;
+			for (var i = 1; i < density.Points.Count; i++)
+			{
+				var p = density.Points[i - 1];
+				var q = density.Points[i];
+				sum += 0.5 * (q.Frequency - p.Frequency) * (weight(p.Frequency) * p.Density + weight(q.Frequency) * q.Density);
+			}
+			return sum;
+		}
+
+		[Fact]
+		public void LinearResponseForceConstantsObeyAcousticSumRule()
+		{
+			var structure = Structure.CreateSimpleCubicStructure(2.9, "AlCu", SpaceVector.Zero, new SpaceVector(0.5, 0.5, 0.5));
+			var result = new VaspLinearResponseProblem { Structure = structure }.RunLinearResponse();
+			var fc = result.ForceConstants;
+			Assert.Equal(2, fc.Count);
+			for (var i = 0; i < 2; i++)
+			{
+				var sum = fc[i, 0] + fc[i, 1];
+				for (var a = 0; a < 3; a++)
+					for (var b = 0; b < 3; b++)
+					{
+						Assert.Equal(fc[i, 1 - i][a, b], fc[1 - i, i][b, a], 6);
+						Assert.Equal(0, sum[a, b], 6);
+					}
+			}
+			Assert.True(fc[0, 0][0, 0] > 1);
+			var properties = (HarmonicModelThermalProperties)result.Phonons.ThermalPropertiesPerPrimitiveCell;
+			Assert.Equal(2, properties.AtomsPerPrimitiveCell);
+		}
+
+		[Fact]
+		public void PhonopyStateDensityHoldsThreeModesPerAtom()
+		{
+			var result = Aluminium();
+			Assert.Equal(3, Integral(PhonopyPhonon.CreateStateDensity(result), x => 1), 2);
+			var dispersion = result.Phonons.Dispersion;
+			Assert.Equal(3, dispersion.Branches.Count);
+			Assert.Equal(6, dispersion.SymmetryPoints.Count);
+		}
+
+		[Fact]
+		public void YphonStateDensityAgreesWithPhonopy()
+		{
+			var result = Aluminium();
+			var yphon = YphonPhonon.CreateStateDensity(result);
+			var phonopy = result.Phonons.StateDensity;
+			Assert.Equal(3, Integral(yphon, x => 1), 1);
+			Assert.Equal(Integral(phonopy, x => x) / 3, Integral(yphon, x => x) / 3, 1);
+			var dispersion = YphonPhonon.CreateFaceCenteredCubicDispersion(result);
+			// The path starts at (1, 1, 1), a reciprocal lattice vector, where the acoustic modes vanish.
+			Assert.Equal(3, dispersion.Branches.Count);
+			Assert.Equal(0, dispersion.Branches[2].Points[0].Frequency, 2);
+			Assert.True(dispersion.Branches[2].Points[1].Frequency > 0.1);
 		}
 
 		[Fact]

@@ -140,7 +140,7 @@ namespace Atomic.Vasp.LinearResponse
       {
         if (thermalPropertiesPerPrimitiveCell == null)
         {
-          thermalPropertiesPerPrimitiveCell = HarmonicModel.Generate(StateDensity, -1111111111);
+          thermalPropertiesPerPrimitiveCell = HarmonicModel.Generate(StateDensity, result.FinalStructure.PrimitiveStructure.Sites.Count);
         }
 
         return thermalPropertiesPerPrimitiveCell;
