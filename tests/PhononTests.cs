@@ -1,10 +1,9 @@
 using System;
 using System.Collections.Generic;
-using Atomic.Libraries.Mathematics;
-using System.IO;
 using Atomic.Interfaces.Phonopy;
 using Atomic.Interfaces.Yphon;
 using Atomic.Libraries;
+using Atomic.Libraries.Mathematics;
 using Atomic.Phonons;
 using Atomic.Structures;
 using Atomic.Thermodynamics.QuasiHarmonicModels;
@@ -78,6 +77,20 @@ namespace Atomic.Tests
 		}
 
 		[Fact]
+		public void PhonopyDisplacesOneAtomOfFaceCenteredCubicSupercell()
+		{
+			var generator = PhonopyDisplacementGenerator.Generate(Structure.CreateFaceCenteredCubicStructure(4.05, "Al", SpaceVector.Zero), 2, 2, 2);
+			Assert.Equal(8, generator.SuperStructure.Sites.Count);
+			var displaced = Assert.Single(generator.DisplacedStructures);
+			var moves = new List<double>();
+			for (var i = 0; i < 8; i++)
+				moves.Add(SpaceVector.Norm(displaced.Sites[i].Position.PhysicalCoordinates - generator.SuperStructure.Sites[i].Position.PhysicalCoordinates));
+			moves.Sort();
+			Assert.Equal(0.01, moves[7], 6);
+			Assert.Equal(0, moves[6], 6);
+		}
+
+		[Fact]
 		public void YphonStateDensityAgreesWithPhonopy()
 		{
 			var result = Aluminium();
@@ -126,35 +139,6 @@ namespace Atomic.Tests
 		}
 
 		[Fact]
-		public void StateDensityAndBranchesInterpolateBetweenPoints()
-		{
-			var density = new PhononStateDensity(new[] { new PhononStateDensityPoint(3, 6), new PhononStateDensityPoint(1, 2) });
-			Assert.Equal(4, density.StateDensityFunction.Value(2), 12);
-			Assert.Equal(0, density.StateDensityFunction.Value(4));
-
-			var lattice = Structure.CreateFaceCenteredCubicStructure(4.05).Lattice;
-			var gamma = new PhononDispersionPoint(new Position(lattice, SpaceVector.Zero), 0, 0);
-			var x = new PhononDispersionPoint(new Position(lattice, new SpaceVector(0, 0.5, 0.5)), 1, 8);
-			var dispersion = new PhononDispersion(new[] { new PhononDispersionBranch(new[] { x, gamma }) }, new[] { new SpaceVector(0, 0.5, 0.5) });
-			Assert.Equal(2, dispersion.Branches[0].Density(0.25), 12);
-			Assert.Equal(1, dispersion.SymmetryPoints[0].Distance);
-		}
-	
-		[Fact]
-		public void PhonopyDisplacesOneAtomOfFaceCenteredCubicSupercell()
-		{
-			var generator = PhonopyDisplacementGenerator.Generate(Structure.CreateFaceCenteredCubicStructure(4.05, "Al", SpaceVector.Zero), 2, 2, 2);
-			Assert.Equal(8, generator.SuperStructure.Sites.Count);
-			var displaced = Assert.Single(generator.DisplacedStructures);
-			var moves = new List<double>();
-			for (var i = 0; i < 8; i++)
-				moves.Add(SpaceVector.Norm(displaced.Sites[i].Position.PhysicalCoordinates - generator.SuperStructure.Sites[i].Position.PhysicalCoordinates));
-			moves.Sort();
-			Assert.Equal(0.01, moves[7], 6);
-			Assert.Equal(0, moves[6], 6);
-		}
-
-		[Fact]
 		public void QuasiHarmonicExpansionWithEvenNumberOfVolumes()
 		{
 			// E = B (V - V0)^2 / 2 V0 with B = 0.5 eV/A^3, V0 = 16.6 A^3; Grueneisen parameter 2.
@@ -175,6 +159,21 @@ namespace Atomic.Tests
 				Assert.InRange(expansion.Value(10), 16.6, 16.8);
 				Assert.True(expansion.Value(600) - expansion.Value(300) > 0.1);
 			}
+		}
+
+		[Fact]
+		public void StateDensityAndBranchesInterpolateBetweenPoints()
+		{
+			var density = new PhononStateDensity(new[] { new PhononStateDensityPoint(3, 6), new PhononStateDensityPoint(1, 2) });
+			Assert.Equal(4, density.StateDensityFunction.Value(2), 12);
+			Assert.Equal(0, density.StateDensityFunction.Value(4));
+
+			var lattice = Structure.CreateFaceCenteredCubicStructure(4.05).Lattice;
+			var gamma = new PhononDispersionPoint(new Position(lattice, SpaceVector.Zero), 0, 0);
+			var x = new PhononDispersionPoint(new Position(lattice, new SpaceVector(0, 0.5, 0.5)), 1, 8);
+			var dispersion = new PhononDispersion(new[] { new PhononDispersionBranch(new[] { x, gamma }) }, new[] { new SpaceVector(0, 0.5, 0.5) });
+			Assert.Equal(2, dispersion.Branches[0].Density(0.25), 12);
+			Assert.Equal(1, dispersion.SymmetryPoints[0].Distance);
 		}
 	}
 }
