@@ -33,6 +33,74 @@ namespace Atomic.Clusters
 			return new ClusterPoint(Identify(position), position, function);
 		}
 
+		private Site Identify(SpaceVector position)
+		{
+			return new ClusterFinder(lattice).Identify(position);
+		}
+
+		/// <summary>
+		/// Finds the images of this cluster under its symmetry operations, those that differ by a lattice translation only once.
+		/// </summary>
+		private IEnumerable<Cluster> FindEquivalentClusters()
+		{
+			var clusters = new List<Cluster>();
+
+			foreach (var symmetry in symmetries)
+			{
+				var points = new List<ClusterPoint>(Points).ConvertAll(point => CreateClusterPoint(symmetry.Transform(point.Position), point.ClusterFunction));
+				var image = new Cluster(lattice, points, MaxDistance);
+
+				if (!clusters.Exists(cluster => IsTranslated(cluster, image)))
+				{
+					clusters.Add(image);
+				}
+			}
+
+			return clusters;
+		}
+
+		/// <summary>
+		/// Whether the second cluster is the first one moved by a lattice translation (clusters of equal size).
+		/// </summary>
+		private bool IsTranslated(Cluster cluster, Cluster other)
+		{
+			if (cluster.Points.Count == 0)
+			{
+				return true;
+			}
+
+			foreach (var point in other.Points)
+			{
+				var translation = point.Position - cluster.Points[0].Position;
+
+				if (IsTranslation(lattice, translation, 1e-5) &&
+					new List<ClusterPoint>(cluster.Points).TrueForAll(p => new List<ClusterPoint>(other.Points).Exists(q => q.ClusterFunction.Index == p.ClusterFunction.Index && SpaceVector.Norm(p.Position + translation - q.Position) < 1e-5)))
+				{
+					return true;
+				}
+			}
+
+			return false;
+		}
+
+		/// <summary>
+		/// Whether the vector, in the coordinates of the lattice's basis, is a translation of the lattice.
+		/// </summary>
+		internal static bool IsTranslation(Structure lattice, SpaceVector vector, double tolerance)
+		{
+			var coordinates = lattice.Lattice.Decompose(new Position(lattice.Basis, vector)).Coordinates;
+
+			for (var i = 0; i < 3; i++)
+			{
+				if (Math.Abs(coordinates[i] - Math.Round(coordinates[i])) > tolerance)
+				{
+					return false;
+				}
+			}
+
+			return true;
+		}
+
 		public ReadOnlyList<Cluster> EquivalentClusters
 		{
 			get
@@ -148,6 +216,13 @@ namespace Atomic.Clusters
 			public bool Equals(DistinctCluster other)
 			{
 				return Equals(other, 1e-5);
+			}
+
+			private bool Equals(SpaceVector p1, SpaceVector p2, double tol)
+			{
+				var translation = p1 - points[0];
+
+				return SpaceVector.Norm(p2 - points[1] - translation) < tol && IsTranslation(lattice, translation, tol);
 			}
 
 			public bool Equals(DistinctCluster other, double tol)

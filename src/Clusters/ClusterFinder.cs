@@ -220,6 +220,34 @@ namespace Atomic.Clusters
             }
         }
 
+        /// <summary>
+        /// Reads the clusters from the specified file (clusters.out), with the lattice's symmetry operations.
+        /// </summary>
+        /// <param name="file">The file.</param>
+        /// <returns>The clusters in the order of the file.</returns>
+        public IEnumerable<ClusterClass> Read(FileInfo file)
+        {
+            return Read(file, AtatSymmetryOperationParser.FindSymmetries(Lattice));
+        }
+
+        /// <summary>
+        /// Identifies the lattice site at the specified position modulo the lattice translations.
+        /// </summary>
+        /// <param name="position">The position in the coordinates of the lattice's basis, as in clusters.out.</param>
+        /// <returns>The lattice site.</returns>
+        /// <exception cref="ArgumentException">Thrown if no lattice site is at the position.</exception>
+        public Site Identify(SpaceVector position)
+        {
+            foreach (var site in Lattice.Sites)
+            {
+                if (ClusterClass.IsTranslation(Lattice, position - Lattice.Basis.Decompose(site.Position).Coordinates, 1e-5))
+                {
+                    return site;
+                }
+            }
+            throw new ArgumentException("No lattice site at the specified position.");
+        }
+
         private IEnumerable<ClusterClass> Read(FileInfo file, IEnumerable<SpaceGroupSymmetryOperation> symmetries)
         {
             var clusters = new List<ClusterClass>();

@@ -10,6 +10,21 @@ namespace Atomic.Clusters
     [Serializable]
     public partial class ExpandedLatticeSite : Site
     {
+        #region Constructors
+
+        /// <summary>
+        /// Creates an instance of the <see cref="ExpandedLatticeSite"/> class: the base lattice site repeated at the given position.
+        /// </summary>
+        /// <param name="baseLatticeSite">The lattice site in the base lattice.</param>
+        /// <param name="position">The position in the expanded lattice.</param>
+        public ExpandedLatticeSite(Site baseLatticeSite, Position position)
+            : base(baseLatticeSite.Atom, position)
+        {
+            BaseLatticeSite = baseLatticeSite;
+        }
+
+        #endregion
+
         #region Properties
 
         ///

@@ -10,6 +10,22 @@ namespace Atomic.Clusters
     [Serializable]
     public partial class MappedSite : Site
     {
+        #region Constructors
+
+        /// <summary>
+        /// Creates an instance of the <see cref="MappedSite"/> class: the atom of the structure's site on the expanded lattice's site.
+        /// </summary>
+        /// <param name="baseStructureSite">The site in the base structure.</param>
+        /// <param name="expandedLatticeSite">The site in the expanded lattice.</param>
+        public MappedSite(Site baseStructureSite, Site expandedLatticeSite)
+            : base(baseStructureSite.Atom, expandedLatticeSite.Position)
+        {
+            BaseStructureSite = baseStructureSite;
+            ExpandedLatticeSite = expandedLatticeSite;
+        }
+
+        #endregion
+
         #region Properties
 
         ///

@@ -21,6 +21,21 @@ namespace Atomic.Clusters
 
         #endregion
 
+        #region Constructors
+
+        private MappedStructure(Structure baseLattice, Structure baseStructure, Structure expandedLattice, IEnumerable<SpaceVector> translations, SpaceMatrix strain, IEnumerable<MappedSite> sites, IDictionary<Site, Site> mapping)
+            : base(expandedLattice.Basis, expandedLattice.Lattice, sites)
+        {
+            BaseLattice = baseLattice;
+            BaseStructure = baseStructure;
+            ExpandedLattice = expandedLattice;
+            Translations = new ReadOnlyList<SpaceVector>(translations);
+            Strain = strain;
+            this.mapping = mapping;
+        }
+
+        #endregion
+
         #region Properties
 
         ///
@@ -66,6 +81,104 @@ namespace Atomic.Clusters
         #endregion
 
         #region Methods
+
+        /// <summary>
+        /// Maps the specified structure onto the specified lattice: finds how the structure's cell is made of lattice
+        /// cells, repeats the lattice sites into that cell and maps each site of the structure onto the nearest of them.
+        /// </summary>
+        /// <param name="lattice">The lattice.</param>
+        /// <param name="structure">The structure.</param>
+        /// <returns>The mapped structure.</returns>
+        /// <exception cref="ArgumentException">Thrown if the structure's cell isn't made of lattice cells.</exception>
+        public static MappedStructure MapStructure(Structure lattice, Structure structure)
+        {
+            CheckLattice(lattice);
+            CheckStructure(structure);
+
+            // The structure's cell vectors in lattice coordinates, rounded to whole cells.
+            var cells = lattice.Lattice.InversePhysicalMap * structure.Lattice.PhysicalMap;
+            var entries = new double[3, 3];
+            for (var i = 0; i < 3; i++)
+            {
+                for (var j = 0; j < 3; j++)
+                {
+                    entries[i, j] = Math.Round(cells[i, j]);
+                    if (Math.Abs(cells[i, j] - entries[i, j]) > 0.1)
+                    {
+                        throw new ArgumentException("The structure's cell isn't made of lattice cells.");
+                    }
+                }
+            }
+            var supercell = new SpaceMatrix(entries);
+            var basis = lattice.Basis;
+            Func<SpaceVector, SpaceVector> toBasis = v => basis.Decompose(new Position(lattice.Lattice, v)).Coordinates;
+            var expanded = Lattice.Parse(basis, toBasis(supercell.A1), toBasis(supercell.A2), toBasis(supercell.A3));
+            var strain = structure.Lattice.PhysicalMap * expanded.InversePhysicalMap - SpaceMatrix.Identity;
+
+            // The lattice translations within the structure's cell, searched in the box around its corners.
+            var min = new int[3];
+            var max = new int[3];
+            for (var corner = 0; corner < 8; corner++)
+            {
+                var v = supercell * new SpaceVector(corner & 1, (corner >> 1) & 1, (corner >> 2) & 1);
+                for (var i = 0; i < 3; i++)
+                {
+                    min[i] = Math.Min(min[i], (int)Math.Floor(v[i]));
+                    max[i] = Math.Max(max[i], (int)Math.Ceiling(v[i]));
+                }
+            }
+            var inverse = SpaceMatrix.Inverse(supercell);
+            var translations = new List<SpaceVector>();
+            for (var i = min[0]; i <= max[0]; i++)
+            {
+                for (var j = min[1]; j <= max[1]; j++)
+                {
+                    for (var k = min[2]; k <= max[2]; k++)
+                    {
+                        var f = inverse * new SpaceVector(i, j, k);
+                        if (f.X > -1e-8 && f.X < 1 - 1e-8 && f.Y > -1e-8 && f.Y < 1 - 1e-8 && f.Z > -1e-8 && f.Z < 1 - 1e-8)
+                        {
+                            translations.Add(toBasis(new SpaceVector(i, j, k)));
+                        }
+                    }
+                }
+            }
+
+            var expandedSites = new List<Site>();
+            foreach (var translation in translations)
+            {
+                foreach (var site in lattice.Sites)
+                {
+                    expandedSites.Add(new ExpandedLatticeSite(site, new Position(basis, basis.Decompose(site.Position).Coordinates + translation)));
+                }
+            }
+            var expandedLattice = new Structure(basis, expanded, expandedSites);
+
+            // Each structure site onto the nearest expanded-lattice site, compared in the cell coordinates.
+            var mapping = new Dictionary<Site, Site>();
+            var sites = new List<MappedSite>();
+            foreach (var site in structure.Sites)
+            {
+                var coordinates = structure.Lattice.Decompose(site.Position).Coordinates;
+                Site nearest = null;
+                var distance = double.MaxValue;
+                foreach (var expandedSite in expandedSites)
+                {
+                    var d = coordinates - expanded.Decompose(expandedSite.Position).Coordinates;
+                    d = new SpaceVector(d.X - Math.Round(d.X), d.Y - Math.Round(d.Y), d.Z - Math.Round(d.Z));
+                    if (SpaceVector.Norm(expanded.PhysicalMap * d) < distance)
+                    {
+                        distance = SpaceVector.Norm(expanded.PhysicalMap * d);
+                        nearest = expandedSite;
+                    }
+                }
+                var mapped = new MappedSite(site, nearest);
+                mapping[nearest] = mapped;
+                sites.Add(mapped);
+            }
+
+            return new MappedStructure(lattice, structure, expandedLattice, translations, strain, sites, mapping);
+        }
 
         ///
         /// Maps the given cluster to the the expanded lattice of this mapped structure.
