@@ -23,7 +23,8 @@ namespace Atomic.Clusters.Fitting
 				{
 					int id;
 
-					if (Int32.TryParse(subdirectory.Name, out id))
+					// Structures still waiting or in error have no energy and are not fitted.
+					if (Int32.TryParse(subdirectory.Name, out id) && subdirectory.AddFile("energy").Exists)
 					{
 						var structure = Structure.Read(subdirectory.AddFile("str.out"));
 						var energy = Double.Parse(File.ReadAllText(subdirectory.AddFile("energy").FullName), CultureInfo.InvariantCulture);
