@@ -7,5 +7,10 @@ namespace Atomic.Vasp
 			: base(VaspExitCode.ErrorOutOfMemory)
 		{
 		}
+
+		protected VaspOutOfMemoryException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+			: base(info, context)
+		{
+		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Xml;
 
 using Atomic.Libraries;
@@ -53,9 +54,23 @@ namespace Atomic.Vasp
             ExitCode = exitCode;
         }
 
+        /// <summary>
+        /// Reads the exception back from a job's result file (see <see cref="GetObjectData"/>).
+        /// </summary>
+        protected VaspException(SerializationInfo info, StreamingContext context) : base(info, context)
+        {
+            ExitCode = info.GetInt32("ExitCode");
+        }
+
         #endregion
         
         public int ExitCode { get; private set; }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("ExitCode", ExitCode);
+        }
     }
 
     [Serializable]

@@ -465,7 +465,7 @@ namespace Atomic.Libraries.Jobs
 
 		/// <summary>
 		/// Writes the result twice, compressed and as a plain copy with the _uncompressed suffix,
-		/// while holding the result lock. A null result deletes the compressed file instead.
+		/// while holding the result lock. A null result deletes both files instead.
 		/// </summary>
 		private void SaveResult ()
 		{
@@ -475,6 +475,7 @@ namespace Atomic.Libraries.Jobs
 					Serializer.Serialize (new FileInfo (ResultFile.FullName + "_uncompressed"), innerResult);
 				} else {
 					ResultFile.Delete ();
+					new FileInfo (ResultFile.FullName + "_uncompressed").Delete ();
 				}
 			}
 		}
