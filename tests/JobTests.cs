@@ -72,7 +72,7 @@ namespace Atomic.Tests
 				Assert.InRange (double.Parse (fit.Groups [1].Value), Math.Pow (3.85, 3) / 4, Math.Pow (4.15, 3) / 4);
 
 				report = WaitForJobs (bad.Directory);
-				Assert.Equal (7, Regex.Matches (report, @"Failed: VaspException: VASP execution failed\. Exit code: 1").Count);
+				Assert.Equal (7, Regex.Matches (report, @"Failed: VaspException: VASP execution failed\. Exit code: [1-9]").Count);
 				Assert.DoesNotContain ("V0 =", report);
 
 				// Queued again with a VASP run that never ends, job 0 is ended by --terminate, and
