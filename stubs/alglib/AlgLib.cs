@@ -73,8 +73,7 @@ namespace Atomic.Libraries.Mathematics.LinearAlgebra.AlgLib
 
 		internal static Matrix<double> Factor(double[,] a, int n, bool isupper)
 		{
-			var l = Matrix<double>.Build.Dense(n, n, (i, j) => i < j ? 0.0 : (isupper ? a[j, i] : a[i, j]));
-			return l;
+			return Matrix<double>.Build.Dense(n, n, (i, j) => i < j ? 0.0 : (isupper ? a[j, i] : a[i, j]));
 		}
 
 		internal static void Store(ref double[,] a, Matrix<double> b, bool isupper)
@@ -104,7 +103,6 @@ namespace Atomic.Libraries.Mathematics.LinearAlgebra.AlgLib
 	{
 		public class matinvreport
 		{
-			public double r1, rinf;
 		}
 
 		/// <summary>
