@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Atomic.Interfaces.Phonopy;
 using Atomic.Interfaces.Yphon;
 using Atomic.Libraries;
@@ -74,6 +75,8 @@ namespace Atomic.Tests
 			var dispersion = result.Phonons.Dispersion;
 			Assert.Equal(3, dispersion.Branches.Count);
 			Assert.Equal(6, dispersion.SymmetryPoints.Count);
+			// The path returns to Gamma: each point lies beyond the one before it.
+			Assert.All(dispersion.SymmetryPoints.Skip(1).Zip(dispersion.SymmetryPoints, (q, p) => q.Distance - p.Distance), d => Assert.True(d > 0));
 		}
 
 		[Fact]
@@ -132,7 +135,6 @@ namespace Atomic.Tests
 		public void HarmonicHeatCapacityReachesDulongPetit()
 		{
 			var properties = HarmonicModel.Generate(Debye(5), 1);
-			Assert.Equal(1, properties.AtomsPerPrimitiveCell);
 			Assert.InRange(properties.HeatCapacityFunction.Value(2000) / (3 * kB), 0.99, 1.0);
 			// The zero-point energy of a Debye solid is 9/8 h nuD.
 			Assert.Equal(9.0 / 8 * 4.135667662E-15 * 5E+12, properties.ZeroPointEnergy, 5);

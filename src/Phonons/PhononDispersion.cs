@@ -28,6 +28,7 @@ namespace Atomic.Phonons
     {
       if (branches == null) { throw new ArgumentNullException(); }
       Branches = new ReadOnlyList<PhononDispersionBranch>(branches);
+      SymmetryPoints = new ReadOnlyList<PhononDispersionSymmetryPoint>(new PhononDispersionSymmetryPoint[0]);
     }
 
     /// <summary>
@@ -64,6 +65,7 @@ namespace Atomic.Phonons
 
     static IEnumerable<PhononDispersionSymmetryPoint> CreateSymmetryPoints(IEnumerable<PhononDispersionBranch> branches, IEnumerable<SpaceVector> symmetryPoints)
     {
+      var previousDistance = double.NegativeInfinity;
       foreach (var symmetryPoint in symmetryPoints)
       {
         var distance0 = double.PositiveInfinity;
@@ -75,7 +77,7 @@ namespace Atomic.Phonons
           {
             var distance = SpaceVector.Norm(symmetryPoint - point.ReciprocalPosition.Coordinates);
 
-            if (distance < distance0)
+            if (point.Distance >= previousDistance && distance < distance0)
             {
               distance0 = distance;
               point0 = point;
@@ -86,6 +88,7 @@ namespace Atomic.Phonons
         if (point0 == null ||
           distance0 > 1.0e-6) { throw new Exception("Could find reciprocal high-symmetry point."); }
 
+        previousDistance = point0.Distance;
         yield return new PhononDispersionSymmetryPoint(point0.ReciprocalPosition, point0.Distance, null);
       }
     }

@@ -464,12 +464,13 @@ namespace Atomic.Vasp
         #region Parsing XML
 
         /// <summary>
-        /// Takes the e_wo_entrp entry under the first calculation element of the modeling root; the
+        /// Takes the e_wo_entrp entry under the last calculation element of the modeling root; the
         /// per-atom value uses the site count of the full cell.
         /// </summary>
         private void Parse(XmlNode modelingNode)
         {
-            PotentialEnergy = modelingNode["calculation"]["energy"].FindNode("i", "e_wo_entrp").ToDouble();
+            XmlNodeList calculationNodes = modelingNode.SelectNodes("calculation");
+            PotentialEnergy = calculationNodes[calculationNodes.Count - 1]["energy"].FindNode("i", "e_wo_entrp").ToDouble();
             PotentialEnergyPerAtom = PotentialEnergy / this.FinalStructure.Sites.Count;
         }
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using Atomic.Libraries;
 using Atomic.Structures;
 using Atomic.Vasp;
@@ -69,7 +70,7 @@ namespace Atomic.Interfaces.Phonopy
                 }
 
                 List<Structure> displacedStructures = new List<Structure>();
-                foreach (FileInfo file in directory.Directory.GetFiles())
+                foreach (FileInfo file in directory.Directory.GetFiles().OrderBy(f => f.Name, StringComparer.Ordinal))
                 {
                     if (file.Name.StartsWith("POSCAR-"))
                     {

@@ -119,7 +119,6 @@ namespace Atomic.Thermodynamics.Electrons
       double[] a1;
       double[] a2;
       double[] a3;
-      double[] a4;
       double y0;
 
       /// <summary>
@@ -167,16 +166,12 @@ namespace Atomic.Thermodynamics.Electrons
         a1 = new double[n + 1];
         a2 = new double[n + 1];
         a3 = new double[n + 1];
-        a4 = new double[n + 1];
 
         // values above the range of x take the value of y at the largest x
         y0 = y[0];
 
         // get the first derivative at first data point (constant)
         var f0 = 0.0;
-
-        // get the second derivative at first data point (constant)
-        var f20 = 0.0;
 
         // calculate spline functions
         for (int i = 0; i < n; i++)

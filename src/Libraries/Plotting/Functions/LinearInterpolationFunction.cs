@@ -21,10 +21,10 @@ namespace Atomic.Libraries.Plotting.Functions
 			if (Points.Count == 0 || x < XMin || x > XMax)
 				return 0.0;
 
-			int i = 1;
+			int i = Math.Min(1, Points.Count - 1);
 			while (i < Points.Count - 1 && Points[i].X < x)
 				i++;
-			if (Points.Count == 1 || Points[i].X == Points[i - 1].X)
+			if (i == 0 || Points[i].X == Points[i - 1].X)
 				return Points[i].Y;
 
 			IPoint p1 = Points[i - 1], p2 = Points[i];
