@@ -34,6 +34,8 @@ namespace Atomic.Tests
 			Assert.Equal(new[] { 1, 1, 6 }, clusters.Select(c => c.Multiplicity));
 			Assert.Equal(6, clusters[2].EquivalentClusters.Count);
 			Assert.Equal(4 / System.Math.Sqrt(2), clusters[2].MaxDistance, 10);
+			// Triplets up to the nearest-neighbour distance: the triangle, 8 a site.
+			Assert.Equal(8, Assert.Single(finder.Find(3, 3)).Multiplicity);
 
 			using (var temp = new TempDirectory())
 			{
