@@ -34,7 +34,7 @@ public partial class BinaryArithmetic
 				case TypeCode.Byte   : return isUnsigned ? checked((byte  )(uint)intValue) : checked((byte  )intValue);
 				case TypeCode.UInt16 : return isUnsigned ? checked((ushort)(uint)intValue) : checked((ushort)intValue);
 				case TypeCode.UInt32 : return isUnsigned ? (uint)intValue : checked((uint  )intValue);
-				case TypeCode.UInt64 : return isUnsigned ? (uint)intValue : checked((uint  )intValue);
+				case TypeCode.UInt64 : return isUnsigned ? (ulong)(uint)intValue : checked((ulong )intValue);
 				case TypeCode.Double : return isUnsigned ? (double)(uint)intValue : intValue;
 			}
 			throw new ArgumentException();
@@ -138,10 +138,12 @@ public partial class BinaryArithmetic
 				case TypeCode.SByte   : return isUnsigned ? checked((sbyte)(uint)floatValue) : checked((sbyte)floatValue);
 				case TypeCode.Int16   : return isUnsigned ? checked((short)(uint)floatValue) : checked((short)floatValue);
 				case TypeCode.Int32   : return checked((int   )floatValue);
+				case TypeCode.Int64   : return checked((long  )floatValue);
 				case TypeCode.Byte    : return checked((byte  )floatValue);
 				case TypeCode.UInt16  : return checked((ushort)floatValue);
 				case TypeCode.UInt32  : return checked((uint  )floatValue);
 				case TypeCode.UInt64  : return checked((ulong )floatValue);
+				case TypeCode.Double  : return (double)floatValue;
 			}
 			throw new ArgumentException();
 		}

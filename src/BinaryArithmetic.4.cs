@@ -79,6 +79,10 @@ public partial class BinaryArithmetic {
 
 				return checked((ulong)this.act);
 
+				case System.TypeCode.Single:
+
+				return (float)this.act;
+
 				case System.TypeCode.Double:
 
 				return this.act;

@@ -155,7 +155,7 @@ public partial class BinaryArithmetic
                 float firstValue = first.ToSingle();
                 Operand second = isUnsigned ? right.Resolve() : right;
                 float secondValue = second.ToSingle();
-                return new DoubleValue(firstValue * secondValue);
+                return new FloatValue(firstValue * secondValue);
             }
             case TypeCode.Double:
             {
@@ -232,7 +232,7 @@ public partial class BinaryArithmetic
 
     private Operand Remainder(Operand left, Operand right, bool isUnsigned)
     {
-        TypeCode type = left.GetTypeCode();
+        TypeCode type = GetBinaryResultType(left, right);
         if (type == TypeCode.Int32)
         {
             if (isUnsigned)
@@ -256,6 +256,14 @@ public partial class BinaryArithmetic
             long firstValue = left.ToInt642();
             long secondValue = right.ToInt642();
             return new Int64Value(firstValue % secondValue);
+        }
+        if (type == TypeCode.Single)
+        {
+            return new FloatValue(left.ToSingle() % right.ToSingle());
+        }
+        if (type == TypeCode.Double)
+        {
+            return new DoubleValue(left.ToDouble() % right.ToDouble());
         }
         throw new InvalidOperationException();
     }

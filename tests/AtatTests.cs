@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using Atomic.Interfaces.Atat;
 using Atomic.Libraries.Mathematics;
@@ -30,6 +31,20 @@ namespace Atomic.Tests
 			var n = Enumerable.Range(-4, 9);
 			Assert.All(from i in n from j in n from k in n where i != 0 || j != 0 || k != 0 select i * supercell.A.PhysicalCoordinates + j * supercell.B.PhysicalCoordinates + k * supercell.C.PhysicalCoordinates,
 				image => Assert.True(SpaceVector.Norm(image) >= 8.0));
+
+			// Where the decimal separator is a comma, fitfc is still handed 4.5.
+			var culture = CultureInfo.CurrentCulture;
+			var al = Structure.CreateFaceCenteredCubicStructure(4.05, "Al", SpaceVector.Zero);
+			var expected = AtatSuperStructureGenerator.Generate(al, 4.5);
+			try
+			{
+				CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+				Assert.Equal(expected.Lattice.Volume, AtatSuperStructureGenerator.Generate(al, 4.5).Lattice.Volume, 9);
+			}
+			finally
+			{
+				CultureInfo.CurrentCulture = culture;
+			}
 		}
 
 		[Fact]

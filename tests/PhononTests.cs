@@ -106,6 +106,7 @@ namespace Atomic.Tests
 			Assert.Equal(3, dispersion.Branches.Count);
 			Assert.Equal(0, dispersion.Branches[2].Points[0].Frequency, 2);
 			Assert.True(dispersion.Branches[2].Points[1].Frequency > 0.1);
+			dispersion.Plot();
 		}
 
 		[Fact]

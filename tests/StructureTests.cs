@@ -29,6 +29,9 @@ namespace Atomic.Tests
 			Assert.Equal("Fe8", supercell.Formula);
 			Assert.Equal(8 * iron.Volume, supercell.Volume, 9);
 			Assert.Equal(5.74, Assert.IsType<BodyCenteredCubicLattice>(supercell.Lattice).A0, 9);
+			// Spin-up and spin-down iron on one site are plain iron once unpolarized.
+			var magnetic = Structure.CreateBodyCenteredCubicStructure(2.87, new[] { Atom.Placeholder(new SpinPolarizedAtom(Atom.Fe, 2), new SpinPolarizedAtom(Atom.Fe, -2)) }, new[] { SpaceVector.Zero });
+			Assert.Equal(Atom.Fe, Assert.Single(magnetic.SpinUnpolarize().Sites).Atom);
 		}
 
 		[Fact]

@@ -41,11 +41,12 @@ namespace Atomic.Tests
 				Assert.Equal(steps.Last(), result.PotentialEnergy, 6);
 				var incar = File.ReadAllLines(directory.AddFile("INCAR").FullName).Select(l => l.Split('!')[0].Trim()).ToList();
 				Assert.Subset(incar.ToHashSet(), new[] { "ISMEAR = 0", "SIGMA = 0.1", "IBRION = 2", "ISIF = 3", "NEDOS = 401", "SYSTEM = Al" }.ToHashSet());
-				Assert.Equal(new[] { "Automatic mesh", "0", "Gamma", "8 8 8", "0 0 0" }, File.ReadAllLines(directory.AddFile("KPOINTS").FullName));
+				Assert.Equal(new[] { "Automatic mesh", "0", "Monkhorst-Pack", "8 8 8", "0 0 0" }, File.ReadAllLines(directory.AddFile("KPOINTS").FullName));
 				Assert.Equal("Al", File.ReadAllText(directory.AddFile("POTCAR").FullName).Split('\n')[1].Split('=')[1].Trim());
 
-				var compressed = Run(temp, "compressed", al, p => p.Output.Compression = true);
+				var compressed = Run(temp, "compressed", al, p => { p.Output.Compression = true; p.Options.Add(new FullIonicRelaxation(IonicRelaxationAlgorithm.ConjugateGradient, 3, null)); });
 				directory = temp.Directory.AddDirectory("compressed");
+				Assert.Contains("NSW = 3", File.ReadAllLines(directory.AddFile("INCAR").FullName).Select(l => l.Split('!')[0].Trim()));
 				Assert.True(directory.AddFile("OUTCAR.bz2").Exists && directory.AddFile("vasprun.xml.bz2").Exists);
 				Assert.False(directory.AddFile("OUTCAR").Exists);
 				Assert.True(compressed.PotentialEnergy < 0);

@@ -197,7 +197,7 @@ namespace Atomic.Clusters
             using (var temp = new TempDirectory())
             {
                 Lattice.Write(new FileInfo(Path.Combine(temp.Directory.FullName, "lat.in")));
-                var process = new Process();
+                using var process = new Process();
                 process.StartInfo.RedirectStandardOutput = true;
                 process.StartInfo.RedirectStandardError = true;
                 process.StartInfo.UseShellExecute = false;
@@ -212,6 +212,8 @@ namespace Atomic.Clusters
                                   (d6 == 0) ? 0 : d6 + delta);
                 process.StartInfo.WorkingDirectory = temp.Directory.FullName;
                 process.Start();
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
                 process.WaitForExit();
 
                 return Read
@@ -350,16 +352,17 @@ namespace Atomic.Clusters
                     Lattice.Write(new FileInfo(Path.Combine(temp.Directory.FullName, "lat.in")));
                     Structure.Write(new FileInfo(Path.Combine(temp.Directory.FullName, "str.out")));
                     new ClusterFinder(Lattice).Write(temp.Directory.AddFile("clusters.out"), clusters);
-                    var process = new Process();
+                    using var process = new Process();
+                    process.StartInfo.RedirectStandardOutput = true;
+                    process.StartInfo.RedirectStandardError = true;
+                    process.StartInfo.UseShellExecute = false;
+                    process.StartInfo.FileName = "corrdump";
+                    process.StartInfo.Arguments = "-c -sig=17";
+                    process.StartInfo.WorkingDirectory = temp.Directory.FullName;
+                    process.Start();
                     try
                     {
-                        process.StartInfo.RedirectStandardOutput = true;
-                        process.StartInfo.RedirectStandardError = true;
-                        process.StartInfo.UseShellExecute = false;
-                        process.StartInfo.FileName = "corrdump";
-                        process.StartInfo.Arguments = "-c -sig=17";
-                        process.StartInfo.WorkingDirectory = temp.Directory.FullName;
-                        process.Start();
+                        process.BeginErrorReadLine();
                         result = process.StandardOutput.ReadToEnd();
                         process.WaitForExit();
                     }

@@ -169,16 +169,17 @@ namespace Atomic.Clusters
                     structure.Write(temp.Directory.AddFile("str.out"));
                     new ClusterFinder(lattice).Write(temp.Directory.AddFile("clusters.out"),
                                                      toEvaluate);
-                    var process = new Process();
+                    using var process = new Process();
+                    process.StartInfo.RedirectStandardOutput = true;
+                    process.StartInfo.RedirectStandardError = true;
+                    process.StartInfo.UseShellExecute = false;
+                    process.StartInfo.FileName = "corrdump";
+                    process.StartInfo.Arguments = "-c -sig=17";
+                    process.StartInfo.WorkingDirectory = temp.Directory.FullName;
+                    process.Start();
                     try
                     {
-                        process.StartInfo.RedirectStandardOutput = true;
-                        process.StartInfo.RedirectStandardError = true;
-                        process.StartInfo.UseShellExecute = false;
-                        process.StartInfo.FileName = "corrdump";
-                        process.StartInfo.Arguments = "-c -sig=17";
-                        process.StartInfo.WorkingDirectory = temp.Directory.FullName;
-                        process.Start();
+                        process.BeginErrorReadLine();
                         var output = process.StandardOutput.ReadToEnd();
                         process.WaitForExit();
                         if (process.ExitCode != 0)

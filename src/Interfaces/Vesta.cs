@@ -42,13 +42,14 @@ namespace Atomic.Interfaces
 				}
 	
 				// Start process
-				Process process = new Process();
+				using Process process = new Process();
 				process.StartInfo.UseShellExecute = false;
 				process.StartInfo.RedirectStandardError = true;
 				process.StartInfo.FileName = "VESTA";
 				process.StartInfo.WorkingDirectory = tempDirectory.Directory.FullName;
 				process.StartInfo.Arguments = string.Join(" ", fileNames.Select(fileName => "\"" + fileName + "\""));
 				process.Start();
+				process.BeginErrorReadLine();
 				process.WaitForExit();
 				if (process.ExitCode != 0)
 					throw new Exception("Failed running VESTA. Make sure it's installed and added to PATH.");

@@ -38,7 +38,7 @@ namespace Atomic.Libraries
 
         protected virtual void Dispose(bool disposing)
         {
-            if (stream != null)
+            if (disposing && stream != null)
             {
                 Release();
             }
@@ -54,6 +54,11 @@ namespace Atomic.Libraries
             {
                 stream = new FileStream(LockFile.FullName, FileMode.Create, FileAccess.Write, FileShare.None);
                 stream.Lock(0, 1);
+                if (!File.Exists(LockFile.FullName))
+                {
+                    // The last holder deleted the file after it was opened here.
+                    throw new IOException();
+                }
                 return true;
             }
             catch (IOException)
@@ -98,10 +103,10 @@ namespace Atomic.Libraries
             {
                 throw new InvalidOperationException();
             }
+            LockFile.Delete();
             stream.Unlock(0, 1);
             stream.Close();
             stream = null;
-            LockFile.Delete();
         }
 
         #region Properties

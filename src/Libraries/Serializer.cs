@@ -22,7 +22,7 @@ namespace Atomic.Libraries
         public static void Serialize(FileInfo file,
                                      Object value)
         {
-            using (Stream stream = file.OpenWrite())
+            using (Stream stream = file.Create())
             {
                     var f = new BinaryFormatter();
                     f.Serialize(stream, value);
@@ -45,7 +45,7 @@ namespace Atomic.Libraries
         public static void SerializeCompressed(FileInfo file,
                                                Object value)
         {
-            using (Stream stream = file.OpenWrite())
+            using (Stream stream = file.Create())
             {
                 using (var compressed = new GZipStream(stream, CompressionMode.Compress))
                 {

@@ -92,7 +92,14 @@ namespace Atomic.Structures
 
 		public override Atom SpinUnpolarize()
 		{
-			return new PlaceholderAtom(new List<Atom>(Atoms).ConvertAll(delegate(Atom atom) { return atom.SpinUnpolarize(); }));
+			List<Atom> atoms = new List<Atom>(Atoms).ConvertAll(delegate(Atom atom) { return atom.SpinUnpolarize(); });
+
+			if (atoms.TrueForAll(delegate(Atom atom) { return atom == atoms[0]; }))
+			{
+				return atoms[0];
+			}
+
+			return new PlaceholderAtom(atoms);
 		}
 		
 		public Atom Remove(Atom atom)

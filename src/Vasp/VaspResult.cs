@@ -545,7 +545,7 @@ namespace Atomic.Vasp
             // Treat compressed files.
             if (file.AddFileExtension(".bz2").Exists)
             {
-                Process process = new Process();
+                using Process process = new Process();
                 process.StartInfo.FileName = "bzcat";
                 process.StartInfo.Arguments = "\"" + file.AddFileExtension(".bz2").FullName + "\"";
                 process.StartInfo.UseShellExecute = false;
@@ -563,7 +563,7 @@ namespace Atomic.Vasp
 
             if (file.AddFileExtension(".gz").Exists)
             {
-                Process process = new Process();
+                using Process process = new Process();
                 process.StartInfo.FileName = "zcat";
                 process.StartInfo.Arguments = "\"" + file.AddFileExtension(".gz").FullName + "\"";
                 process.StartInfo.UseShellExecute = false;

@@ -348,7 +348,7 @@ namespace Atomic.Vasp
 
         private void RunVasp(DirectoryInfo directory)
         {
-            var process = new Process();
+            using var process = new Process();
             process.StartInfo.FileName = "bash";
             process.StartInfo.WorkingDirectory = directory.FullName;
             process.StartInfo.UseShellExecute = false;
@@ -361,6 +361,11 @@ namespace Atomic.Vasp
 
             // Run VASP in Bash script
             process.Start();
+            if (!Output.PrintConsole)
+            {
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+            }
 
             // Write commands to input of Bash script
             var vaspScript = Environment.GetEnvironmentVariable("VASP_SCRIPT") ?? "vasp";
@@ -404,7 +409,7 @@ namespace Atomic.Vasp
                 var file = directory.AddFile(filename);
                 if (file.Exists && file.Length > 0)
                 {
-                    var process = new Process();
+                    using var process = new Process();
                     try
                     {
                         process.StartInfo.FileName = algorithm;

@@ -11,7 +11,7 @@ namespace Atomic.Vasp
 		{
 			foreach (XmlNode node in parentNode)
 			{
-				if (node.Name == type && node.Attributes["name"].Value == name)
+				if (node.Name == type && node.Attributes["name"]?.Value == name)
 				{
 					return node;
 				}

@@ -55,11 +55,14 @@ namespace Atomic.Clusters.Fitting
 				ReferenceEnergies = new ReadOnlyDictionary<Atom, double>(referenceEnergies);
 
 				// other
-				foreach (var line in File.ReadLines(directory.AddFile("maps.log").FullName))
+				if (File.Exists(directory.AddFile("maps.log").FullName))
 				{
-					if (line.StartsWith("Crossvalidation score:"))
+					foreach (var line in File.ReadLines(directory.AddFile("maps.log").FullName))
 					{
-						CrossValidationScore = Double.Parse(line.Split(':')[1].Trim(), CultureInfo.InvariantCulture);
+						if (line.StartsWith("Crossvalidation score:"))
+						{
+							CrossValidationScore = Double.Parse(line.Split(':')[1].Trim(), CultureInfo.InvariantCulture);
+						}
 					}
 				}
 

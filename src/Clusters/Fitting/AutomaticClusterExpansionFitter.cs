@@ -115,7 +115,7 @@ namespace Atomic.Clusters.Fitting
 				}
 			}
 
-			var process = new Process();
+			using var process = new Process();
 
 			try
 			{
@@ -144,7 +144,7 @@ namespace Atomic.Clusters.Fitting
 					Generate(directory);
 				}
 
-				directory.AddFile("stop").Create();
+				directory.AddFile("stop").Create().Close();
 				process.WaitForExit();
 
 				if (process.ExitCode != 0)
@@ -172,7 +172,7 @@ namespace Atomic.Clusters.Fitting
 
 			while (true)
 			{
-				directory.AddFile("ready").Create();
+				directory.AddFile("ready").Create().Close();
 
 				while (true)
 				{
@@ -233,7 +233,7 @@ namespace Atomic.Clusters.Fitting
 
 						if (Double.IsNaN(energy) || Double.IsInfinity(energy))
 						{
-							subdirectory.AddFile("error").Create();
+							subdirectory.AddFile("error").Create().Close();
 						}
 						else
 						{
@@ -253,7 +253,7 @@ namespace Atomic.Clusters.Fitting
 		private double NextStructure(Structure structure, DirectoryInfo directory, List<Structure> currentStructures, Dictionary<Structure, double> currentEnergies, out bool stop)
 		{
 			var energy = Double.NaN;
-			var e = new AutomaticClusterExpansionNextStructureEventArgs(structure, new ReadOnlyList<Structure>(currentStructures), new ReadOnlyDictionary<Structure, double>(currentEnergies));
+			var e = new AutomaticClusterExpansionNextStructureEventArgs(structure, new ReadOnlyList<Structure>(currentStructures), new ReadOnlyDictionary<Structure, double>(currentEnergies)) { Directory = directory };
 
 			if (PrepareNextStructure != null)
 			{

@@ -26,7 +26,7 @@ namespace Atomic.Clusters.Fitting
 		public DirectoryInfo Directory
 		{
 			get;
-			private set;
+			internal set;
 		}
 
 		public ReadOnlyList<Structure> CurrentStructures

@@ -22,9 +22,9 @@ namespace Atomic.Interfaces.Atat
                 p.StartInfo.FileName = "genstr";
                 p.StartInfo.Arguments = string.Format("-n={0} -sig=17 -l={1}", lattice.Sites.Count, temp.File.FullName);
 
+                p.Start();
                 try
                 {
-                    p.Start();
                     foreach (Structure structure in Parse(p.StandardOutput))
                         yield return structure;
                     p.WaitForExit();

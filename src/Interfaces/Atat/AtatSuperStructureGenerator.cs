@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using Atomic.Libraries;
 using Atomic.Structures;
@@ -24,16 +25,18 @@ namespace Atomic.Interfaces.Atat
 				var process = new Process();
 				process.StartInfo.FileName = "fitfc";
 				process.StartInfo.Arguments =
-					string.Format("-si=str.out -sr=str.out -er={0:r} -nrr -ns=1 -ms=0 -dr=0 -sig=17", distance);
+					string.Format(CultureInfo.InvariantCulture, "-si=str.out -sr=str.out -er={0:r} -nrr -ns=1 -ms=0 -dr=0 -sig=17", distance);
 				process.StartInfo.WorkingDirectory = directory.Directory.FullName;
 				process.StartInfo.UseShellExecute = false;
 				process.StartInfo.RedirectStandardOutput = true;
 				process.StartInfo.RedirectStandardError = true;
 				process.Start();
+				process.BeginOutputReadLine();
+				string error = process.StandardError.ReadToEnd();
 				process.WaitForExit();
 
 				if (process.ExitCode != 0)
-					throw new Exception(string.Format("Running fitfc failed: {0}", process.StandardError.ReadToEnd()));
+					throw new Exception(string.Format("Running fitfc failed: {0}", error));
 
 				result = Scan(directory.Directory);
 			}

@@ -62,11 +62,13 @@ namespace Atomic.Interfaces.Phonopy
                 process.StartInfo.RedirectStandardError = true;
 
                 process.Start();
+                process.BeginOutputReadLine();
+                string error = process.StandardError.ReadToEnd();
                 process.WaitForExit();
 
                 if (process.ExitCode != 0)
                 {
-                    throw new Exception(string.Format("Running fitfc failed: {0}", process.StandardError.ReadToEnd()));
+                    throw new Exception(string.Format("Running fitfc failed: {0}", error));
                 }
 
                 List<Structure> displacedStructures = new List<Structure>();

@@ -52,11 +52,13 @@ namespace Atomic.Interfaces.Phonopy
                 process.StartInfo.RedirectStandardError = true;
 
                 process.Start();
+                process.BeginOutputReadLine();
+                string error = process.StandardError.ReadToEnd();
                 process.WaitForExit();
 
                 if (process.ExitCode != 0)
                 {
-                    throw new Exception(string.Format("Failed running phonopy. Error message: {0}", process.StandardError.ReadToEnd().Trim()));
+                    throw new Exception(string.Format("Failed running phonopy. Error message: {0}", error.Trim()));
                 }
 
                 return ParseStateDensity(directory.Directory);
@@ -98,11 +100,13 @@ namespace Atomic.Interfaces.Phonopy
                 process.StartInfo.RedirectStandardError = true;
 
                 process.Start();
+                process.BeginOutputReadLine();
+                string error = process.StandardError.ReadToEnd();
                 process.WaitForExit();
 
                 if (process.ExitCode != 0)
                 {
-                    throw new Exception(string.Format("Failed running phonopy. Error message: {0}", process.StandardError.ReadToEnd().Trim()));
+                    throw new Exception(string.Format("Failed running phonopy. Error message: {0}", error.Trim()));
                 }
 
                 return ParseDispersion(result, directory.Directory, points);

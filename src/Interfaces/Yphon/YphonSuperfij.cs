@@ -38,7 +38,7 @@ namespace Atomic.Interfaces.Yphon
                     directory.AddFile(file).CopyTo(tempDirectory.Directory.AddFile(file).FullName);
                 }
 
-                Process process = new Process();
+                using Process process = new Process();
                 process.StartInfo.FileName = "bash";
                 process.StartInfo.WorkingDirectory = tempDirectory.Directory.FullName;
                 process.StartInfo.UseShellExecute = false;
@@ -46,6 +46,8 @@ namespace Atomic.Interfaces.Yphon
                 process.StartInfo.RedirectStandardOutput = true;
                 process.StartInfo.RedirectStandardError = true;
                 process.Start();
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
                 process.StandardInput.WriteLine("export _POSIX2_VERSION=199209");
                 process.StandardInput.WriteLine("vasp_fij");
                 process.StandardInput.WriteLine("exit $?");
@@ -65,7 +67,7 @@ namespace Atomic.Interfaces.Yphon
 
         private static void CheckAwkVersion()
         {
-            Process process = new Process();
+            using Process process = new Process();
             process.StartInfo.FileName = "awk";
             process.StartInfo.Arguments = "-W version";
             process.StartInfo.UseShellExecute = false;

@@ -483,7 +483,7 @@ namespace Atomic.Libraries.Jobs
 		/// <summary>
 		/// Returns the cached result if there is one. Otherwise the job must have left Waiting and
 		/// Running, and the method reads the compressed file, falling back to the uncompressed copy
-		/// if that read throws.
+		/// if that read throws. A Failed job with no result file has no recorded exception.
 		/// </summary>
 		private void LoadResult ()
 		{
@@ -494,6 +494,10 @@ namespace Atomic.Libraries.Jobs
 				throw new Exception ("Job hasn't finished.");
 			}
 			using (AcquireLock ()) {
+				if (State == JobState.Failed && !ResultFile.Exists) {
+					innerResult = new JobBaseResult ();
+					return;
+				}
 				try {
 					innerResult = (JobBaseResult)Serializer.DeserializeCompressed (ResultFile);
 				} catch {
@@ -531,7 +535,7 @@ namespace Atomic.Libraries.Jobs
 		/// </summary>
 		private string PbsSubmit ()
 		{
-			Process process = new Process ();
+			using Process process = new Process ();
 			process.StartInfo.FileName = "qsub";
 			process.StartInfo.UseShellExecute = false;
 			process.StartInfo.RedirectStandardInput = true;
@@ -598,7 +602,7 @@ namespace Atomic.Libraries.Jobs
 		/// </summary>
 		internal static void PbsDelete (string id, bool ignoreError)
 		{
-			Process process = new Process ();
+			using Process process = new Process ();
 			process.StartInfo.FileName = "qdel";
 			process.StartInfo.Arguments = string.Format ("{0}", id);
 			process.StartInfo.UseShellExecute = false;
@@ -616,7 +620,7 @@ namespace Atomic.Libraries.Jobs
 		/// </summary>
 		private bool PbsStatus ()
 		{
-			Process process = new Process ();
+			using Process process = new Process ();
 			process.StartInfo.FileName = "qstat";
 			process.StartInfo.Arguments = string.Format ("{0}", Id);
 			process.StartInfo.UseShellExecute = false;

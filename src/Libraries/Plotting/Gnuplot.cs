@@ -86,7 +86,7 @@ namespace Atomic.Libraries.Plotting
                 }
 
                 // plot
-                var process = new Process();
+                using var process = new Process();
                 process.StartInfo.FileName = "gnuplot";
                 process.StartInfo.Arguments = "plot.gnu";
                 process.StartInfo.WorkingDirectory = tempDirectory.Directory.FullName;

@@ -89,7 +89,7 @@ namespace Atomic.Libraries.Plotting
 					writer.Close();
 				}
 
-				Process process = new Process();
+				using Process process = new Process();
 
 				process.StartInfo.FileName = "gnuplot";
 				process.StartInfo.Arguments = "plot.gnu";

@@ -40,6 +40,7 @@ namespace Atomic.Libraries.Plotting
 							"{0} {1} {2}",
 							x, y, value));
 					}
+					writer.WriteLine();
 				}
 				
 				writer.Close();

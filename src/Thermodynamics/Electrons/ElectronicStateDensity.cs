@@ -66,6 +66,7 @@ namespace Atomic.Thermodynamics.Electrons
       foreach (var line in lines)
       {
         var trimmed = line.Trim();
+        if (trimmed == "") { continue; }
         while (trimmed.Contains("  ")) { trimmed = trimmed.Replace("  ", " "); }
         var values = trimmed.Split(new[] { ' ', '\t' });
 

@@ -81,7 +81,7 @@ namespace Atomic.Thermodynamics.QuasiHarmonicModels
 			{
 				Write(directory.Directory);
 
-				Process process = new Process();
+				using Process process = new Process();
 				process.StartInfo.FileName = "phonopy-qha";
 				process.StartInfo.Arguments = String.Format("e-v.dat {0} --sparse=50", String.Join(" ", thermalFiles));
 				process.StartInfo.WorkingDirectory = directory.Directory.FullName;
@@ -89,11 +89,13 @@ namespace Atomic.Thermodynamics.QuasiHarmonicModels
 				process.StartInfo.RedirectStandardOutput = true;
 				process.StartInfo.RedirectStandardError = true;
 				process.Start();
+				process.BeginOutputReadLine();
+				string error = process.StandardError.ReadToEnd();
 				process.WaitForExit();
 
 				if (process.ExitCode != 0)
 					throw new Exception(String.Format("Running phonopy-qha failed: {0}",
-						process.StandardError.ReadToEnd()));
+						error));
 
 				this.thermalExpansion = ReadThermalExpansion(directory.Directory);
 			}

@@ -34,6 +34,7 @@ namespace Atomic.Vasp.Options
             CellShape = cellShape;
             CellVolume = cellVolume;
             Algorithm = algorithm;
+            Steps = steps;
             ScalingConstant = scalingConstant;
         }
 
@@ -102,6 +103,10 @@ namespace Atomic.Vasp.Options
                     throw new NotSupportedException();
                 }
             }
+            if (Steps != null)
+            {
+                incar.Add("NSW", Steps.Value.ToString());
+            }
             if (ScalingConstant != null)
             {
                 incar.Add("POTIM", ScalingConstant.Value.ToString(CultureInfo.InvariantCulture));
@@ -127,6 +132,12 @@ namespace Atomic.Vasp.Options
         }
 
         public bool CellVolume
+        {
+            get;
+            private set;
+        }
+
+        public int? Steps
         {
             get;
             private set;

@@ -44,7 +44,7 @@ namespace Atomic.Vasp.Options
                     {
                         "Automatic mesh",
                         "0",
-                        "Gamma",
+                        "Monkhorst-Pack",
                         String.Format("{0} {1} {2}", n1, n2, n3),
                         String.Format(CultureInfo.InvariantCulture, "{0:r} {1:r} {2:r}", s1, s2, s3)
                     });
