@@ -64,10 +64,7 @@ namespace Atomic.Clusters.Fitting
 							CrossValidationScore = Double.Parse(line.Split(':')[1].Trim(), CultureInfo.InvariantCulture);
 						}
 					}
-				}
 
-				if (File.Exists(directory.AddFile("maps.log").FullName))
-				{
 					LogOutput = File.ReadAllText(directory.AddFile("maps.log").FullName);
 				}
 
