@@ -4,6 +4,8 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Atomic.Libraries;
+using Atomic.Libraries.Jobs;
+using Atomic.Vasp;
 using Xunit;
 
 namespace Atomic.Tests
@@ -87,6 +89,20 @@ namespace Atomic.Tests
 					Thread.Sleep (100);
 				}
 				Assert.NotEqual (0, Run ("qstat", terminated.Groups [1].Value, bad.Directory, null, out status));
+			}
+		}
+
+		/// <summary>
+		/// A job that lets a failed dependency's JobException through records it in its result
+		/// file, and its Result must read that back.
+		/// </summary>
+		[Fact]
+		public void RecordedJobExceptionReadsBack ()
+		{
+			using (TempFile file = new TempFile ()) {
+				Serializer.SerializeCompressed (file.File, new JobException (null, new VaspException (1)));
+				JobException read = (JobException)Serializer.DeserializeCompressed (file.File);
+				Assert.IsType<VaspException> (read.InnerException);
 			}
 		}
 	}
