@@ -385,7 +385,7 @@ namespace Atomic.Vasp
                 CompressOutput(directory);
 
             // Verify exit code
-            if (process.ExitCode == 41)
+            if (process.ExitCode == VaspExitCode.ErrorOutOfMemory)
                 throw new VaspOutOfMemoryException();
             if (process.ExitCode != 0)
                 throw new VaspException(process.ExitCode);
