@@ -95,32 +95,32 @@ namespace Atomic.Vasp
         private void BuildStructure(DirectoryInfo directory, XmlDocument xml, Lattice outcarPrimitiveLattice, int outcarPrimitiveCells)
         {
             // The following produces a structure that is represented in the lattice frame, not the physical information frame.
-            Structure primitivePoscarStructure;
+            Structure fullStructure;
             using (TextReader file = ReadOutputFile(directory.AddFile("CONTCAR")))
-                primitivePoscarStructure = VaspPoscar.Read(file);
+                fullStructure = VaspPoscar.Read(file);
 
             // Determine the primitive structure.
-            Structure structure = BuildPrimitiveStructure(primitivePoscarStructure, outcarPrimitiveLattice, outcarPrimitiveCells);
+            Structure primitiveStructure = BuildPrimitiveStructure(fullStructure, outcarPrimitiveLattice, outcarPrimitiveCells);
             // The XML fallback runs only when the CONTCAR attempt gave no primitive structure.
-            if ((structure == null) && (xml != null))
+            if ((primitiveStructure == null) && (xml != null))
             {
                 // Final positions are preferred, and the loop stops at the first success.
                 foreach (string tag in new string[] { "finalpos", "initialpos" })
                 {
                     // The following produces a structure that is represented in the physical information frame.
-                    Structure primitiveXmlStructure = ParseStructure(xml["modeling"].FindNode("structure", tag), xml["modeling"]["atominfo"]);
-                    structure = BuildPrimitiveStructure(primitiveXmlStructure, outcarPrimitiveLattice, outcarPrimitiveCells);
-                    if ((structure != null))
+                    Structure xmlStructure = ParseStructure(xml["modeling"].FindNode("structure", tag), xml["modeling"]["atominfo"]);
+                    primitiveStructure = BuildPrimitiveStructure(xmlStructure, outcarPrimitiveLattice, outcarPrimitiveCells);
+                    if ((primitiveStructure != null))
                     {
                         // The XML structure replaces the CONTCAR one so that the full cell and its
                         // primitive reduction come from the same positions and frame.
-                        primitivePoscarStructure = primitiveXmlStructure;
+                        fullStructure = xmlStructure;
                         break;
                     }
                 }
             }
 
-            FinalStructure = new VaspStructure(primitivePoscarStructure.Basis, primitivePoscarStructure.Lattice, primitivePoscarStructure.Sites, structure);
+            FinalStructure = new VaspStructure(fullStructure.Basis, fullStructure.Lattice, fullStructure.Sites, primitiveStructure);
         }
 
         /// <summary>
