@@ -134,9 +134,9 @@ namespace Atomic.Vasp
 
         public string Read(Atom atom)
         {
-            var atom2 = atom as SpinPolarizedAtom;
-            if (atom2 != null) 
-                atom = atom2.BaseAtom;
+            var spinPolarizedAtom = atom as SpinPolarizedAtom;
+            if (spinPolarizedAtom != null) 
+                atom = spinPolarizedAtom.BaseAtom;
 
             string result;
             using (var reader = new StreamReader(Path.Combine(PotentialsDirectory.FullName, atom.Symbol, "POTCAR")))
