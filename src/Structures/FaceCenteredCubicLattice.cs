@@ -128,10 +128,10 @@ namespace Atomic.Structures
 
 			Structure s = new Structure(this, new Site[0]).Add(Atom.Vacancy, SpaceVector.Zero);
 
-			foreach (SpaceGroupSymmetryOperation s1 in s.SpaceGroup.SymmetryOperations)
+			foreach (SpaceGroupSymmetryOperation operation in s.SpaceGroup.SymmetryOperations)
 			{
-				Position h2 = s1.Transform(h1);
-				Position p2 = s1.Transform(p1);
+				Position h2 = operation.Transform(h1);
+				Position p2 = operation.Transform(p1);
 				yield return new SpaceLine(h2.PhysicalCoordinates, p2.PhysicalCoordinates);
 			}
 

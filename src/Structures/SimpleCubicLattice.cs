@@ -120,10 +120,10 @@ namespace Atomic.Structures
 
 			Structure s = new Structure(this, new Site[0]).Add(Atom.Vacancy, SpaceVector.Zero);
 
-			foreach (SpaceGroupSymmetryOperation s1 in s.SpaceGroup.SymmetryOperations)
+			foreach (SpaceGroupSymmetryOperation operation in s.SpaceGroup.SymmetryOperations)
 			{
-				Position r2 = s1.Transform(r1);
-				Position m2 = s1.Transform(m1);
+				Position r2 = operation.Transform(r1);
+				Position m2 = operation.Transform(m1);
 				yield return new SpaceLine(r2.PhysicalCoordinates, m2.PhysicalCoordinates);
 			}
 
