@@ -78,9 +78,9 @@ namespace Atomic.Structures
 			const double Tolerance = 1e-7;
 
 			Lattice original = new Lattice(basis, a, b, c);
-			double params_a = original.A.PhysicalCoordinates[0];
-			double params_c = original.C.PhysicalCoordinates[2];
-			if (params_a <= Tolerance || params_c <= Tolerance)
+			double a0 = original.A.PhysicalCoordinates[0];
+			double c0 = original.C.PhysicalCoordinates[2];
+			if (a0 <= Tolerance || c0 <= Tolerance)
 			{
 				lattice = null;
 				return false;
@@ -88,7 +88,7 @@ namespace Atomic.Structures
 
 			foreach (var transform in new[] { SpaceMatrix.Identity, new SpaceMatrix(1, -2 * Math.Sqrt(3) / 3, 0, 0, 1, 0, 0, 0, 1) })
 			{
-				lattice = new HexagonalLattice(basis, params_a, params_c, transform);
+				lattice = new HexagonalLattice(basis, a0, c0, transform);
 				if (SpaceMatrix.Norm(original.PhysicalMap - lattice.PhysicalMap) < Tolerance)
 					return true;
 			}
