@@ -16,7 +16,7 @@ namespace Atomic.Libraries.Plotting.SpacePlotting
 		/// Creates a curve plot.
 		/// </summary>
 		public CurvePlot(ICurve curve, double tMin, double tMax)
-			: this(curve, tMin, tMax, (PlotProperties)null)
+			: this(curve, tMin, tMax, null)
 		{
 		}
 

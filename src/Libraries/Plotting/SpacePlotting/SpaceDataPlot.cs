@@ -25,7 +25,7 @@ namespace Atomic.Libraries.Plotting.SpacePlotting
 		/// Creates an arbitrary finite data plot with the given points.
 		/// </summary>
 		public SpaceDataPlot(IEnumerable<ISpacePoint> points)
-			: this(points, (PlotProperties)null)
+			: this(points, null)
 		{
 		}
 
