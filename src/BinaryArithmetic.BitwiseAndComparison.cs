@@ -2,9 +2,9 @@ public partial class BinaryArithmetic {
   private Operand Xor(Operand left, Operand right) {
     switch (GetBinaryResultType(left, right)) {
       case System.TypeCode.Int32:
-        return new Int32Value(left.ToInt322() ^ right.ToInt322());
+        return new Int32Value(left.ToInt32() ^ right.ToInt32());
       case System.TypeCode.Int64:
-        return new Int64Value(left.ToInt642() ^ right.ToInt642());
+        return new Int64Value(left.ToInt64() ^ right.ToInt64());
       case System.TypeCode.Single:
         return new FloatValue(System.IntPtr.Size != 4 ? 0f : float.NaN);
       case System.TypeCode.Double:
@@ -17,9 +17,9 @@ public partial class BinaryArithmetic {
   private Operand Or(Operand left, Operand right) {
     switch (GetBinaryResultType(left, right)) {
       case System.TypeCode.Int32:
-        return new Int32Value(left.ToInt322() | right.ToInt322());
+        return new Int32Value(left.ToInt32() | right.ToInt32());
       case System.TypeCode.Int64:
-        return new Int64Value(left.ToInt642() | right.ToInt642());
+        return new Int64Value(left.ToInt64() | right.ToInt64());
       case System.TypeCode.Single:
         return new FloatValue(System.IntPtr.Size != 4 ? 0f : float.NaN);
       case System.TypeCode.Double:
@@ -32,9 +32,9 @@ public partial class BinaryArithmetic {
   private Operand And(Operand left, Operand right) {
     switch (GetBinaryResultType(left, right)) {
       case System.TypeCode.Int32:
-        return new Int32Value(left.ToInt322() & right.ToInt322());
+        return new Int32Value(left.ToInt32() & right.ToInt32());
       case System.TypeCode.Int64:
-        return new Int64Value(left.ToInt642() & right.ToInt642());
+        return new Int64Value(left.ToInt64() & right.ToInt64());
       case System.TypeCode.Single:
         return new FloatValue(System.IntPtr.Size != 4 ? 0f : float.NaN);
       case System.TypeCode.Double:
@@ -72,7 +72,7 @@ public partial class BinaryArithmetic {
 
     else if (leftType == System.TypeCode.Int64 || rightType == System.TypeCode.Int64) {
       if (!isUnsigned) {
-        result = left.ToInt642().CompareTo(right.ToInt642());
+        result = left.ToInt64().CompareTo(right.ToInt64());
       }
 
       else {
@@ -82,7 +82,7 @@ public partial class BinaryArithmetic {
 
     else if (leftType == System.TypeCode.Int32 || rightType == System.TypeCode.Int32) {
       if (!isUnsigned) {
-        result = left.ToInt322().CompareTo(right.ToInt322());
+        result = left.ToInt32().CompareTo(right.ToInt32());
       }
 
       else {
@@ -104,11 +104,11 @@ public partial class BinaryArithmetic {
   private Operand BitwiseNot(Operand value) {
     System.TypeCode valueType = value.GetTypeCode();
     if (valueType == System.TypeCode.Int32) {
-      return new Int32Value(~value.ToInt322());
+      return new Int32Value(~value.ToInt32());
     }
 
     if (valueType == System.TypeCode.Int64) {
-      return new Int64Value(~value.ToInt642());
+      return new Int64Value(~value.ToInt64());
     }
 
     throw new System.InvalidOperationException();
@@ -117,9 +117,9 @@ public partial class BinaryArithmetic {
   private Operand Negate(Operand value) {
     switch (value.GetTypeCode()) {
       case System.TypeCode.Int32:
-        return new Int32Value(-value.ToInt322());
+        return new Int32Value(-value.ToInt32());
       case System.TypeCode.Int64:
-        return new Int64Value(-value.ToInt642());
+        return new Int64Value(-value.ToInt64());
       case System.TypeCode.Single:
         return new FloatValue(-value.ToSingle());
       case System.TypeCode.Double:
@@ -134,24 +134,24 @@ public partial class BinaryArithmetic {
     if (valueType == System.TypeCode.Int32) {
       if (isUnsigned) {
         uint unsignedValue = value.ToUInt32();
-        int unsignedShift = shift.ToInt322();
+        int unsignedShift = shift.ToInt32();
         return new Int32Value((int)(unsignedValue >> (unsignedShift & 31)));
       }
 
-      int signedValue = value.ToInt322();
-      int signedShift = shift.ToInt322();
+      int signedValue = value.ToInt32();
+      int signedShift = shift.ToInt32();
       return new Int32Value(signedValue >> (signedShift & 31));
     }
 
     if (valueType == System.TypeCode.Int64) {
       if (isUnsigned) {
         ulong unsignedValue = value.ToUInt64();
-        int unsignedShift = shift.ToInt322();
+        int unsignedShift = shift.ToInt32();
         return new Int64Value((long)(unsignedValue >> (unsignedShift & 63)));
       }
 
-      long signedValue = value.ToInt642();
-      int signedShift = shift.ToInt322();
+      long signedValue = value.ToInt64();
+      int signedShift = shift.ToInt32();
       return new Int64Value(signedValue >> (signedShift & 63));
     }
 
@@ -161,8 +161,8 @@ public partial class BinaryArithmetic {
   private Operand ShiftLeft(Operand value, Operand shift) {
     System.TypeCode valueType = value.GetTypeCode();
     if (valueType == System.TypeCode.Int32) {
-      int intValue = value.ToInt322();
-      int intShift = shift.ToInt322();
+      int intValue = value.ToInt32();
+      int intShift = shift.ToInt32();
       return new Int32Value(intValue << (intShift & 31));
     }
 
@@ -170,8 +170,8 @@ public partial class BinaryArithmetic {
       throw new System.InvalidOperationException();
     }
 
-    long longValue = value.ToInt642();
-    int longShift = shift.ToInt322();
+    long longValue = value.ToInt64();
+    int longShift = shift.ToInt32();
     return new Int64Value(longValue << (longShift & 63));
   }
 }

@@ -57,8 +57,8 @@ public partial class BinaryArithmetic
 		public override byte ToByte() { return (byte)longValue; }
 		public override sbyte ToSByte() { return (sbyte)longValue; }
 		public override short ToInt16() { return (short)longValue; }
-		public override int ToInt322() { return (int)longValue; }
-		public override long ToInt642() { return longValue; }
+		public override int ToInt32() { return (int)longValue; }
+		public override long ToInt64() { return longValue; }
 		public override ushort ToUInt16() { return (ushort)longValue; }
 		public override uint ToUInt32() { return (uint)longValue; }
 		public override ulong ToUInt64() { return (ulong)longValue; }
@@ -108,8 +108,8 @@ public partial class BinaryArithmetic
 		public override bool ToBoolean() { return System.Convert.ToBoolean(floatValue); }
 		public override sbyte ToSByte() { return (sbyte)floatValue; }
 		public override short ToInt16() { return (short)floatValue; }
-		public override int ToInt322() { return (int)floatValue; }
-		public override long ToInt642() { return (long)floatValue; }
+		public override int ToInt32() { return (int)floatValue; }
+		public override long ToInt64() { return (long)floatValue; }
 		public override char ToChar() { return (char)(ushort)floatValue; }
 		public override byte ToByte() { return (byte)floatValue; }
 		public override ushort ToUInt16() { return (ushort)floatValue; }
@@ -163,8 +163,8 @@ public partial class BinaryArithmetic
 		public override bool ToBoolean() { return System.Convert.ToBoolean(doubleValue); }
 		public override sbyte ToSByte() { return (sbyte)doubleValue; }
 		public override short ToInt16() { return (short)doubleValue; }
-		public override int ToInt322() { return (int)doubleValue; }
-		public override long ToInt642() { return (long)doubleValue; }
+		public override int ToInt32() { return (int)doubleValue; }
+		public override long ToInt64() { return (long)doubleValue; }
 		public override char ToChar() { return (char)(ushort)doubleValue; }
 		public override byte ToByte() { return (byte)doubleValue; }
 		public override ushort ToUInt16() { return (ushort)doubleValue; }

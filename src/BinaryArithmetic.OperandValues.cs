@@ -176,7 +176,7 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.ConvertibleValue AsPrimitive() {
 
-			return new BinaryArithmetic.Int32Value(this.ToInt322());
+			return new BinaryArithmetic.Int32Value(this.ToInt32());
 
 		}
 
@@ -204,7 +204,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
 			return this.shortValue;
 
@@ -253,7 +253,7 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.ConvertibleValue AsPrimitive() {
 
-			return new BinaryArithmetic.Int32Value(this.ToInt322());
+			return new BinaryArithmetic.Int32Value(this.ToInt32());
 
 		}
 
@@ -281,7 +281,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
 			return this.ushortValue;
 
@@ -324,11 +324,11 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.ConvertibleValue AsPrimitive() {
 
-			return new BinaryArithmetic.Int32Value(ToInt322());
+			return new BinaryArithmetic.Int32Value(ToInt32());
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
 			if (!boolValue) return 0;
 			return 1;
@@ -372,7 +372,7 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.ConvertibleValue AsPrimitive() {
 
-			return new BinaryArithmetic.Int32Value(ToInt322());
+			return new BinaryArithmetic.Int32Value(ToInt32());
 
 		}
 
@@ -400,7 +400,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
 			return this.charValue;
 
@@ -449,7 +449,7 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.ConvertibleValue AsPrimitive() {
 
-			return new BinaryArithmetic.Int32Value(this.ToInt322());
+			return new BinaryArithmetic.Int32Value(this.ToInt32());
 
 		}
 
@@ -477,7 +477,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
 			return this.byteValue;
 
@@ -526,7 +526,7 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.ConvertibleValue AsPrimitive() {
 
-			return new BinaryArithmetic.Int32Value(this.ToInt322());
+			return new BinaryArithmetic.Int32Value(this.ToInt32());
 
 		}
 
@@ -554,7 +554,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
 			return this.sbyteValue;
 
@@ -603,7 +603,7 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.ConvertibleValue AsPrimitive() {
 
-			return new BinaryArithmetic.Int32Value(this.ToInt322());
+			return new BinaryArithmetic.Int32Value(this.ToInt32());
 
 		}
 
@@ -631,7 +631,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
 			return (int)this.uintValue;
 
@@ -680,7 +680,7 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.ConvertibleValue AsPrimitive() {
 
-			return new BinaryArithmetic.Int64Value(ToInt642());
+			return new BinaryArithmetic.Int64Value(ToInt64());
 
 		}
 
@@ -708,7 +708,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
 			return (int)this.ulongValue;
 
@@ -720,7 +720,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override long ToInt642() {
+		public override long ToInt64() {
 
 			return (long)this.ulongValue;
 
@@ -844,15 +844,15 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override int ToInt322() {
+		public override int ToInt32() {
 
-			return this.inner.ToInt322();
+			return this.inner.ToInt32();
 
 		}
 
-		public override long ToInt642() {
+		public override long ToInt64() {
 
-			return this.inner.ToInt642();
+			return this.inner.ToInt64();
 
 		}
 
@@ -904,7 +904,7 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override unsafe void* ToPointer2() {
+		public override unsafe void* ToPointer() {
 
 			return System.Reflection.Pointer.Unbox(this.reference);
 

@@ -21,8 +21,8 @@ public partial class BinaryArithmetic
                 }
                 else
                 {
-                    int first = left.ToInt322();
-                    int second = right.ToInt322();
+                    int first = left.ToInt32();
+                    int second = right.ToInt32();
                     result = checkOverflow ? checked(first - second) : first - second;
                 }
                 return new Int32Value(result);
@@ -39,8 +39,8 @@ public partial class BinaryArithmetic
                 }
                 else
                 {
-                    long first = left.ToInt642();
-                    long second = right.ToInt642();
+                    long first = left.ToInt64();
+                    long second = right.ToInt64();
                     result = checkOverflow ? checked(first - second) : first - second;
                 }
                 return new Int64Value(result);
@@ -73,8 +73,8 @@ public partial class BinaryArithmetic
                 }
                 else
                 {
-                    int first = left.ToInt322();
-                    int second = right.ToInt322();
+                    int first = left.ToInt32();
+                    int second = right.ToInt32();
                     offset = checkOverflow ? checked(first - second) : first - second;
                 }
                 TypedValue pointer = left.GetTypeCode() != resultType ? (TypedValue)right : (TypedValue)left;
@@ -94,8 +94,8 @@ public partial class BinaryArithmetic
                 }
                 else
                 {
-                    long first = left.ToInt642();
-                    long second = right.ToInt642();
+                    long first = left.ToInt64();
+                    long second = right.ToInt64();
                     offset = checkOverflow ? checked(first - second) : first - second;
                 }
                 TypedValue pointer = left.GetTypeCode() != resultType ? (TypedValue)right : (TypedValue)left;
@@ -125,8 +125,8 @@ public partial class BinaryArithmetic
                 }
                 else
                 {
-                    int first = left.ToInt322();
-                    int second = right.ToInt322();
+                    int first = left.ToInt32();
+                    int second = right.ToInt32();
                     result = checkOverflow ? checked(first * second) : first * second;
                 }
                 return new Int32Value(result);
@@ -143,8 +143,8 @@ public partial class BinaryArithmetic
                 }
                 else
                 {
-                    long first = left.ToInt642();
-                    long second = right.ToInt642();
+                    long first = left.ToInt64();
+                    long second = right.ToInt64();
                     result = checkOverflow ? checked(first * second) : first * second;
                 }
                 return new Int64Value(result);
@@ -186,8 +186,8 @@ public partial class BinaryArithmetic
                 }
                 else
                 {
-                    int first = left.ToInt322();
-                    int second = right.ToInt322();
+                    int first = left.ToInt32();
+                    int second = right.ToInt32();
                     result = first / second;
                 }
                 return new Int32Value(result);
@@ -203,8 +203,8 @@ public partial class BinaryArithmetic
                 }
                 else
                 {
-                    long first = left.ToInt642();
-                    long second = right.ToInt642();
+                    long first = left.ToInt64();
+                    long second = right.ToInt64();
                     result = first / second;
                 }
                 return new Int64Value(result);
@@ -241,8 +241,8 @@ public partial class BinaryArithmetic
                 uint second = right.ToUInt32();
                 return new Int32Value((int)(first % second));
             }
-            int firstValue = left.ToInt322();
-            int secondValue = right.ToInt322();
+            int firstValue = left.ToInt32();
+            int secondValue = right.ToInt32();
             return new Int32Value(firstValue % secondValue);
         }
         if (type == TypeCode.Int64)
@@ -253,8 +253,8 @@ public partial class BinaryArithmetic
                 ulong second = right.ToUInt64();
                 return new Int64Value((long)(first % second));
             }
-            long firstValue = left.ToInt642();
-            long secondValue = right.ToInt642();
+            long firstValue = left.ToInt64();
+            long secondValue = right.ToInt64();
             return new Int64Value(firstValue % secondValue);
         }
         if (type == TypeCode.Single)
