@@ -7,26 +7,26 @@ public partial class BinaryArithmetic {
 
 		public override ulong ToUInt64() {
 
-			return (ulong)this.act;
+			return (ulong)this.doubleValue;
 
 		}
 
 		public override float ToSingle() {
 
-			return (float)this.act;
+			return (float)this.doubleValue;
 
 		}
 
 		public override double ToDouble() {
 
-			return this.act;
+			return this.doubleValue;
 
 		}
 
 		public override nint ToIntPtr() {
 
 			long value;
-			if (System.IntPtr.Size != 4) value = (long)this.act; else value = (int)this.act;
+			if (System.IntPtr.Size != 4) value = (long)this.doubleValue; else value = (int)this.doubleValue;
 			return new System.IntPtr(value);
 
 		}
@@ -34,58 +34,58 @@ public partial class BinaryArithmetic {
 		public override nuint ToUIntPtr() {
 
 			ulong value;
-			if (System.IntPtr.Size != 4) value = (ulong)this.act; else value = (uint)this.act;
+			if (System.IntPtr.Size != 4) value = (ulong)this.doubleValue; else value = (uint)this.doubleValue;
 			return new System.UIntPtr(value);
 
 		}
 
-		public override object ConvertTo(System.Type type, bool checkw) {
+		public override object ConvertTo(System.Type type, bool isUnsigned) {
 
-			if (type == typeof(System.IntPtr)) return new System.IntPtr(checked((long)this.act));
-			if (type == typeof(System.UIntPtr)) return new System.UIntPtr(checked((ulong)this.act));
+			if (type == typeof(System.IntPtr)) return new System.IntPtr(checked((long)this.doubleValue));
+			if (type == typeof(System.UIntPtr)) return new System.UIntPtr(checked((ulong)this.doubleValue));
 			switch (System.Type.GetTypeCode(type)) {
 
 				case System.TypeCode.SByte:
 
-				if (!checkw) return checked((sbyte)this.act);
-				return checked((sbyte)(uint)this.act);
+				if (!isUnsigned) return checked((sbyte)this.doubleValue);
+				return checked((sbyte)(uint)this.doubleValue);
 
 				case System.TypeCode.Int16:
 
-				if (!checkw) return checked((short)this.act);
-				return checked((short)(uint)this.act);
+				if (!isUnsigned) return checked((short)this.doubleValue);
+				return checked((short)(uint)this.doubleValue);
 
 				case System.TypeCode.Int32:
 
-				return checked((int)this.act);
+				return checked((int)this.doubleValue);
 
 				case System.TypeCode.Int64:
 
-				return checked((long)this.act);
+				return checked((long)this.doubleValue);
 
 				case System.TypeCode.Byte:
 
-				return checked((byte)this.act);
+				return checked((byte)this.doubleValue);
 
 				case System.TypeCode.UInt16:
 
-				return checked((ushort)this.act);
+				return checked((ushort)this.doubleValue);
 
 				case System.TypeCode.UInt32:
 
-				return checked((uint)this.act);
+				return checked((uint)this.doubleValue);
 
 				case System.TypeCode.UInt64:
 
-				return checked((ulong)this.act);
+				return checked((ulong)this.doubleValue);
 
 				case System.TypeCode.Single:
 
-				return (float)this.act;
+				return (float)this.doubleValue;
 
 				case System.TypeCode.Double:
 
-				return this.act;
+				return this.doubleValue;
 			}
 			throw new System.ArgumentException();
 
@@ -910,9 +910,9 @@ public partial class BinaryArithmetic {
 
 		}
 
-		public override object ConvertTo(System.Type type, bool checkw) {
+		public override object ConvertTo(System.Type type, bool isUnsigned) {
 
-			return this.inner.ConvertTo(type, checkw);
+			return this.inner.ConvertTo(type, isUnsigned);
 
 		}
 	}
