@@ -917,7 +917,7 @@ public partial class BinaryArithmetic {
 		}
 	}
 
-	private sealed partial class ObjectValue2 : BinaryArithmetic.ConvertibleValue {
+	private sealed partial class ValueTypeValue : BinaryArithmetic.ConvertibleValue {
 
 		private object boxed;
 
@@ -929,7 +929,7 @@ public partial class BinaryArithmetic {
 
 		public override BinaryArithmetic.Operand Clone() {
 
-			return new BinaryArithmetic.ObjectValue2(this.boxed);
+			return new BinaryArithmetic.ValueTypeValue(this.boxed);
 
 		}
 
