@@ -10,9 +10,9 @@ public partial class BinaryArithmetic
 	{
 		public override ulong ToUInt64() { return (uint)intValue; }
 		public override float ToSingle() { return intValue; }
-		public override double ToDouble() {  int tt = intValue; return tt; }
+		public override double ToDouble() { return intValue; }
 		public override IntPtr ToIntPtr() { return new IntPtr(intValue); }
-		public override UIntPtr ToUIntPtr() { int ui = intValue; return new UIntPtr((uint)ui); }
+		public override UIntPtr ToUIntPtr() { return new UIntPtr((uint)intValue); }
 		public override Operand Resolve() { return new UInt32Value((uint)intValue); }
 		public override object ConvertTo(Type type, bool isUnsigned)
 		{
@@ -62,14 +62,12 @@ public partial class BinaryArithmetic
 		public override ushort ToUInt16() { return (ushort)longValue; }
 		public override uint ToUInt32() { return (uint)longValue; }
 		public override ulong ToUInt64() { return (ulong)longValue; }
-		public override float ToSingle() { long tt = longValue; return tt; }
-		public override double ToDouble() { long tt = longValue; return tt; }
-		public override IntPtr ToIntPtr() { int ip = IntPtr.Size; return new IntPtr(ip == 4 ? (int)longValue : longValue); }
+		public override float ToSingle() { return longValue; }
+		public override double ToDouble() { return longValue; }
+		public override IntPtr ToIntPtr() { return new IntPtr(IntPtr.Size == 4 ? (int)longValue : longValue); }
 		public override UIntPtr ToUIntPtr() {
-			int ui = UIntPtr.Size;
-			if(ui != 4) return new UIntPtr((ulong)longValue);
-			{ uint tt = (uint)longValue;
-			return new UIntPtr(tt); }
+			if(UIntPtr.Size != 4) return new UIntPtr((ulong)longValue);
+			return new UIntPtr((uint)longValue);
 		}
 		public override object ConvertTo(Type type, bool isUnsigned)
 		{
