@@ -145,9 +145,9 @@ namespace Atomic.Libraries.Mathematics
 		public static double Determinant(SpaceMatrix a)
 		{
 			SpaceMatrix b;
-			double z1;
-			InverseDeterminant(a, out b, out z1);
-			return z1;
+			double det;
+			InverseDeterminant(a, out b, out det);
+			return det;
 		}
 
 		/// <summary>
