@@ -27,7 +27,7 @@ namespace Atomic.Libraries.Mathematics.RandomNumbers {
             index = 1;
 
             do {
-                buffer[index] = (uint)(1812433253U * (buffer[index - 1] ^ (buffer[index - 1] >> 30)) + (uint)index);
+                buffer[index] = 1812433253U * (buffer[index - 1] ^ (buffer[index - 1] >> 30)) + (uint)index;
             }
             while (++index < 624);
         }
