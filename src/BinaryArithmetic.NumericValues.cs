@@ -10,9 +10,9 @@ public partial class BinaryArithmetic
 	{
 		public override ulong ToUInt64() { return (uint)intValue; }
 		public override float ToSingle() { return intValue; }
-		public override double ToDouble() {  int tt = intValue; return tt; }
+		public override double ToDouble() { return intValue; }
 		public override IntPtr ToIntPtr() { return new IntPtr(intValue); }
-		public override UIntPtr ToUIntPtr() { int ui = intValue; return new UIntPtr((uint)ui); }
+		public override UIntPtr ToUIntPtr() { return new UIntPtr((uint)intValue); }
 		public override Operand Resolve() { return new UInt32Value((uint)intValue); }
 		public override object ConvertTo(Type type, bool isUnsigned)
 		{
@@ -57,19 +57,17 @@ public partial class BinaryArithmetic
 		public override byte ToByte() { return (byte)longValue; }
 		public override sbyte ToSByte() { return (sbyte)longValue; }
 		public override short ToInt16() { return (short)longValue; }
-		public override int ToInt322() { return (int)longValue; }
-		public override long ToInt642() { return longValue; }
+		public override int ToInt32() { return (int)longValue; }
+		public override long ToInt64() { return longValue; }
 		public override ushort ToUInt16() { return (ushort)longValue; }
 		public override uint ToUInt32() { return (uint)longValue; }
 		public override ulong ToUInt64() { return (ulong)longValue; }
-		public override float ToSingle() { long tt = longValue; return tt; }
-		public override double ToDouble() { long tt = longValue; return tt; }
-		public override IntPtr ToIntPtr() { int ip = IntPtr.Size; return new IntPtr(ip == 4 ? (int)longValue : longValue); }
+		public override float ToSingle() { return longValue; }
+		public override double ToDouble() { return longValue; }
+		public override IntPtr ToIntPtr() { return new IntPtr(IntPtr.Size == 4 ? (int)longValue : longValue); }
 		public override UIntPtr ToUIntPtr() {
-			int ui = UIntPtr.Size;
-			if(ui != 4) return new UIntPtr((ulong)longValue);
-			{ uint tt = (uint)longValue;
-			return new UIntPtr(tt); }
+			if(UIntPtr.Size != 4) return new UIntPtr((ulong)longValue);
+			return new UIntPtr((uint)longValue);
 		}
 		public override object ConvertTo(Type type, bool isUnsigned)
 		{
@@ -108,8 +106,8 @@ public partial class BinaryArithmetic
 		public override bool ToBoolean() { return System.Convert.ToBoolean(floatValue); }
 		public override sbyte ToSByte() { return (sbyte)floatValue; }
 		public override short ToInt16() { return (short)floatValue; }
-		public override int ToInt322() { return (int)floatValue; }
-		public override long ToInt642() { return (long)floatValue; }
+		public override int ToInt32() { return (int)floatValue; }
+		public override long ToInt64() { return (long)floatValue; }
 		public override char ToChar() { return (char)(ushort)floatValue; }
 		public override byte ToByte() { return (byte)floatValue; }
 		public override ushort ToUInt16() { return (ushort)floatValue; }
@@ -163,8 +161,8 @@ public partial class BinaryArithmetic
 		public override bool ToBoolean() { return System.Convert.ToBoolean(doubleValue); }
 		public override sbyte ToSByte() { return (sbyte)doubleValue; }
 		public override short ToInt16() { return (short)doubleValue; }
-		public override int ToInt322() { return (int)doubleValue; }
-		public override long ToInt642() { return (long)doubleValue; }
+		public override int ToInt32() { return (int)doubleValue; }
+		public override long ToInt64() { return (long)doubleValue; }
 		public override char ToChar() { return (char)(ushort)doubleValue; }
 		public override byte ToByte() { return (byte)doubleValue; }
 		public override ushort ToUInt16() { return (ushort)doubleValue; }
