@@ -127,7 +127,7 @@ namespace Atomic.Clusters
                 {
                     list.Add(values[structure][cluster]);
                 }
-                return new Vector((IEnumerable<double>)list);
+                return new Vector(list);
             }
 
             public override Vector[] Evaluate(Structure[] structures, ClusterClass[] clusters)
