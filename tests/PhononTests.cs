@@ -175,7 +175,7 @@ namespace Atomic.Tests
 			var gamma = new PhononDispersionPoint(new Position(lattice, SpaceVector.Zero), 0, 0);
 			var x = new PhononDispersionPoint(new Position(lattice, new SpaceVector(0, 0.5, 0.5)), 1, 8);
 			var dispersion = new PhononDispersion(new[] { new PhononDispersionBranch(new[] { x, gamma }) }, new[] { new SpaceVector(0, 0.5, 0.5) });
-			Assert.Equal(2, dispersion.Branches[0].Density(0.25), 12);
+			Assert.Equal(2, dispersion.Branches[0].Frequency(0.25), 12);
 			Assert.Equal(1, dispersion.SymmetryPoints[0].Distance);
 		}
 	}

@@ -153,23 +153,23 @@ namespace Atomic.Phonons
 
     double IFunction.Value(double x)
     {
-      return Density(x);
+      return Frequency(x);
     }
 
     /// <summary>
     /// Gets the value of a linear interpolation between data points.
     /// </summary>
-    /// <param name="frequency">
+    /// <param name="distance">
     /// The position along the branch.
     /// </param>
     /// <returns>
     /// The value of a linear interpolation between data points.
     /// </returns>
-    public double Density(double frequency)
+    public double Frequency(double distance)
     {
       PreparePlot();
 
-      return function.Value(frequency);
+      return function.Value(distance);
     }
 
     /// <summary>
