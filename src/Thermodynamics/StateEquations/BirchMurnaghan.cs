@@ -63,16 +63,16 @@ namespace Atomic.Thermodynamics.StateEquations
             double v23 = Math.Pow(v, 2.0 / 3.0);
             double v43 = v23 * v23;
             double v43_2 = v43 * v43;
-            double v169 = v43_2 * v;
-            double v199 = v169 * v23;
+            double v11_3 = v43_2 * v;
+            double v13_3 = v11_3 * v23;
 
             e0 = a + e / v43_2 + d / v2 + c / v43 + b / v23;
 
-            b0 = 2 * (44 * e + 27 * d * v23 + 14 * c * v43 + 5 * b * v2) / (9 * v169);
+            b0 = 2 * (44 * e + 27 * d * v23 + 14 * c * v43 + 5 * b * v2) / (9 * v11_3);
 
             bp0 = (484 * e + 243 * d * v23 + 98 * c * v43 + 25 * b * v2) / (132 * e + 81 * d * v23 + 42 * c * v43 + 15 * b * v2);
 
-            bpp0 = 4 * v199 * (27 * d * (22 * e + 7 * c * v43 + 10 * b * v2) + v23 * (990 * b * e * v23 + 7 * c * (176 * e + 5 * b * v2))) / Math.Pow(44 * e + 27 * d * v23 + 14 * c * v43 + 5 * b * v2, 3);
+            bpp0 = 4 * v13_3 * (27 * d * (22 * e + 7 * c * v43 + 10 * b * v2) + v23 * (990 * b * e * v23 + 7 * c * (176 * e + 5 * b * v2))) / Math.Pow(44 * e + 27 * d * v23 + 14 * c * v43 + 5 * b * v2, 3);
             v0 = v;
         }
 
@@ -80,10 +80,10 @@ namespace Atomic.Thermodynamics.StateEquations
         {
             double x3 = x * x * x;
             double x2_3 = Math.Pow(x, 2.0 / 3.0);
-            double x4_3 = x * x2_3;
-            double x6_3 = x4_3 * x2_3;
-            double x8_3 = x6_3 * x2_3 * x2_3;
-            return 8.0 * e / (3.0 * x8_3) + 2.0 * d / x3 + 4.0 * c / (3.0 * x6_3) + 2.0 * b / (3.0 * x4_3);
+            double x5_3 = x * x2_3;
+            double x7_3 = x5_3 * x2_3;
+            double x11_3 = x7_3 * x2_3 * x2_3;
+            return 8.0 * e / (3.0 * x11_3) + 2.0 * d / x3 + 4.0 * c / (3.0 * x7_3) + 2.0 * b / (3.0 * x5_3);
         }
 
         public BirchMurnaghan4 BirchMurnaghan4 { get; private set; }
