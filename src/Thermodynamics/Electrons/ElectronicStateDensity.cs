@@ -80,13 +80,13 @@ namespace Atomic.Thermodynamics.Electrons
         else if (values.Length == 5)
         {
           var energy = double.Parse(values[0], CultureInfo.InvariantCulture) - fermiEnergy;
-          var dos1 = double.Parse(values[1], CultureInfo.InvariantCulture);
-          var integratedDos1 = double.Parse(values[2], CultureInfo.InvariantCulture);
-          var dos2 = double.Parse(values[3], CultureInfo.InvariantCulture);
-          var integratedDos2 = double.Parse(values[4], CultureInfo.InvariantCulture);
+          var spinUpDensity = double.Parse(values[1], CultureInfo.InvariantCulture);
+          var spinDownDensity = double.Parse(values[2], CultureInfo.InvariantCulture);
+          var integratedSpinUpDensity = double.Parse(values[3], CultureInfo.InvariantCulture);
+          var integratedSpinDownDensity = double.Parse(values[4], CultureInfo.InvariantCulture);
           densityOfStates.Add(
             new ElectronicStateDensitySpinPolarizedPoint(
-              energy, dos1, integratedDos1, dos2, integratedDos2));
+              energy, spinUpDensity, spinDownDensity, integratedSpinUpDensity, integratedSpinDownDensity));
         }
         else
         {
