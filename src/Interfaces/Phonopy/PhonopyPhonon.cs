@@ -34,14 +34,14 @@ namespace Atomic.Interfaces.Phonopy
         /// <returns>Phonon state density.</returns>
         public static PhononStateDensity CreateStateDensity(VaspLinearResponseResult result, int mesh)
         {
-            VaspStructure init = result.FinalStructure;
+            VaspStructure structure = result.FinalStructure;
 
             using (TempDirectory directory = new TempDirectory())
             {
                 PhonopyPhonon.WriteStateDensityConfiguration(result.FinalStructure, mesh, directory.Directory);
                 PhonopyPhonon.WriteForceConstants(result, directory.Directory);
 
-                VaspPoscar.Write(init.PrimitiveStructure, directory.Directory.AddFile("POSCAR-unitcell"));
+                VaspPoscar.Write(structure.PrimitiveStructure, directory.Directory.AddFile("POSCAR-unitcell"));
 
                 Process process = new Process();
                 process.StartInfo.FileName = "phonopy";
@@ -82,14 +82,14 @@ namespace Atomic.Interfaces.Phonopy
         /// <returns>Phonon dispersion.</returns>
         private static PhononDispersion CreateDispersion(VaspLinearResponseResult result, SpaceVector[] points)
         {
-            VaspStructure init = result.FinalStructure;
+            VaspStructure structure = result.FinalStructure;
 
             using (TempDirectory directory = new TempDirectory())
             {
-                WriteDispersionConfiguration(init, points, directory.Directory);
+                WriteDispersionConfiguration(structure, points, directory.Directory);
                 WriteForceConstants(result, directory.Directory);
 
-                VaspPoscar.Write(init.PrimitiveStructure, directory.Directory.AddFile("POSCAR-unitcell"));
+                VaspPoscar.Write(structure.PrimitiveStructure, directory.Directory.AddFile("POSCAR-unitcell"));
 
                 Process process = new Process();
                 process.StartInfo.FileName = "phonopy";
