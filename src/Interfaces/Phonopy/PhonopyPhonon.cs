@@ -283,7 +283,7 @@ namespace Atomic.Interfaces.Phonopy
             {
                 finalPoints.Add(new PhononDispersionBranch(points[index]));
             }
-            return new PhononDispersion((IEnumerable<PhononDispersionBranch>)finalPoints, symmetryPoints);
+            return new PhononDispersion(finalPoints, symmetryPoints);
         }
     }
 }
