@@ -278,12 +278,12 @@ namespace Atomic.Interfaces.Phonopy
                 }
             }
 
-            List<PhononDispersionBranch> finalPoints = new List<PhononDispersionBranch>();
+            List<PhononDispersionBranch> branches = new List<PhononDispersionBranch>();
             for (int index = 0; index < bandNumber; index++)
             {
-                finalPoints.Add(new PhononDispersionBranch(points[index]));
+                branches.Add(new PhononDispersionBranch(points[index]));
             }
-            return new PhononDispersion(finalPoints, symmetryPoints);
+            return new PhononDispersion(branches, symmetryPoints);
         }
     }
 }
