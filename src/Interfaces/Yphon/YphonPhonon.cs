@@ -92,7 +92,7 @@ namespace Atomic.Interfaces.Yphon
                 for (int i = 0; i < branches; i++)
                     branchPoints.Add(new List<PhononDispersionPoint>());
 
-                double displacement = 0;
+                double distance = 0;
                 SpaceVector previousK = null;
                 foreach (string line in File.ReadLines(temp.Directory.AddFile("vdis.out").FullName))
                 {
@@ -104,11 +104,11 @@ namespace Atomic.Interfaces.Yphon
                     Vector frequencies = row.GetVector(4, branches);
 
                     if (previousK != null)
-                        displacement += SpaceVector.Norm(k - previousK);
+                        distance += SpaceVector.Norm(k - previousK);
                     previousK = k;
 
                     for (int i = 0; i < branches; i++)
-                        branchPoints[i].Add(new PhononDispersionPoint(new Position(result.FinalStructure.PrimitiveStructure.Lattice, k), displacement, frequencies[i]));
+                        branchPoints[i].Add(new PhononDispersionPoint(new Position(result.FinalStructure.PrimitiveStructure.Lattice, k), distance, frequencies[i]));
                 }
 
                 List<PhononDispersionBranch> branchs = new List<PhononDispersionBranch>();
