@@ -141,15 +141,15 @@ namespace Atomic.Interfaces.Yphon
             MeanStatistics ms = new MeanStatistics();
             foreach (string line in File.ReadLines(file.FullName))
             {
-                string line2 = line.Trim();
-                while (line2.Contains("  "))
-                    line2 = line2.Replace("  ", " ");
+                string trimmed = line.Trim();
+                while (trimmed.Contains("  "))
+                    trimmed = trimmed.Replace("  ", " ");
 
-                if (line2 != "")
+                if (trimmed != "")
                 {
-                    string[] args = line2.Split(' ');
-                    double frequency = double.Parse(args[0], CultureInfo.InvariantCulture) / 1e12;
-                    double density = double.Parse(args[1], CultureInfo.InvariantCulture) * 1e12;
+                    string[] values = trimmed.Split(' ');
+                    double frequency = double.Parse(values[0], CultureInfo.InvariantCulture) / 1e12;
+                    double density = double.Parse(values[1], CultureInfo.InvariantCulture) * 1e12;
 
                     if (frequency <= 0 && removeNegative != false)
                         continue;
