@@ -151,7 +151,7 @@ namespace Atomic.Interfaces.Yphon
                     double frequency = double.Parse(values[0], CultureInfo.InvariantCulture) / 1e12;
                     double density = double.Parse(values[1], CultureInfo.InvariantCulture) * 1e12;
 
-                    if (frequency <= 0 && removeNegative != false)
+                    if (frequency <= 0 && removeNegative)
                         continue;
 
                     if (points.Count > 0)
