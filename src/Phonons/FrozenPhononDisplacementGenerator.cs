@@ -134,27 +134,27 @@ namespace Atomic.Phonons
 
         public void Plot()
         {
-            Structure structure1 = this.BaseStructure;
-            Structure structure3 = this.SuperStructure;
+            Structure baseStructure = this.BaseStructure;
+            Structure superStructure = this.SuperStructure;
 
-            Structure structure2 = structure1.Repeat(4, 4, 4);
+            Structure repeatedStructure = baseStructure.Repeat(4, 4, 4);
 
             SpaceVector polarization1, polarization2, polarization3;
-            CreatePolarizations(structure1.Lattice.A.PhysicalCoordinates, structure1.Lattice.B.PhysicalCoordinates, structure1.Lattice.C.PhysicalCoordinates, this.WaveVector, 1, out polarization1, out polarization2, out polarization3);
+            CreatePolarizations(baseStructure.Lattice.A.PhysicalCoordinates, baseStructure.Lattice.B.PhysicalCoordinates, baseStructure.Lattice.C.PhysicalCoordinates, this.WaveVector, 1, out polarization1, out polarization2, out polarization3);
             SpaceVector polarization = polarization1;
 
             List<ISpacePlot> spacePlots = new List<ISpacePlot>();
-            if (structure1.Lattice is FaceCenteredCubicLattice)
+            if (baseStructure.Lattice is FaceCenteredCubicLattice)
             {
-                spacePlots.AddRange(((FaceCenteredCubicLattice)structure1.Lattice).PlotWignerSeitzCell());
+                spacePlots.AddRange(((FaceCenteredCubicLattice)baseStructure.Lattice).PlotWignerSeitzCell());
             }
-            spacePlots.AddRange(PlotLattice(structure1.Lattice));
-            spacePlots.AddRange(PlotLattice(structure3.Lattice));
+            spacePlots.AddRange(PlotLattice(baseStructure.Lattice));
+            spacePlots.AddRange(PlotLattice(superStructure.Lattice));
 
             SpaceVector nq = 2 * Math.PI * SpaceVector.UnitVector(this.WaveVector) / SpaceVector.Norm(this.WaveVector);
             spacePlots.Add(new SpaceArrow(SpaceVector.Zero, nq));
-            spacePlots.Add(new SpaceDataPlot(new List<Site>(structure2.Sites).ConvertAll<ISpacePoint>(delegate(Site site) { return site.Position.PhysicalCoordinates; })));
-            foreach (Site site in structure2.Sites)
+            spacePlots.Add(new SpaceDataPlot(new List<Site>(repeatedStructure.Sites).ConvertAll<ISpacePoint>(delegate(Site site) { return site.Position.PhysicalCoordinates; })));
+            foreach (Site site in repeatedStructure.Sites)
             {
                 SpaceVector displacement = polarization * Complex.Re(Complex.Exp(Complex.I * SpaceVector.Dot(this.WaveVector, site.Position.PhysicalCoordinates)));
                 spacePlots.Add(new SpaceArrow(site.Position.PhysicalCoordinates, site.Position.PhysicalCoordinates + displacement));
