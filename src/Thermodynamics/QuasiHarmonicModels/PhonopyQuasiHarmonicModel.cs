@@ -103,7 +103,7 @@ namespace Atomic.Thermodynamics.QuasiHarmonicModels
 
 		private PhonopyThermalExpansion ReadThermalExpansion(DirectoryInfo directory)
 		{
-			double volumeAt300K = Double.NaN;
+			double cubeRootVolumeAt300K = Double.NaN;
 			List<PhonopyThermalExpansionEntry> volumeEntries = new List<PhonopyThermalExpansionEntry>();
 			IEnumerable<string> lines = File.ReadLines(directory.AddFile("volume-temperature.dat").FullName);
 			foreach (string l in lines)
@@ -118,7 +118,7 @@ namespace Atomic.Thermodynamics.QuasiHarmonicModels
 
 				if (temperature == 300)
 				{
-					volumeAt300K = Math.Pow(volume, 1.0 / 3.0);
+					cubeRootVolumeAt300K = Math.Pow(volume, 1.0 / 3.0);
 				}
 			}
 
@@ -127,7 +127,7 @@ namespace Atomic.Thermodynamics.QuasiHarmonicModels
 				volumeEntries[i] = new PhonopyThermalExpansionEntry(
 					volumeEntries[i].Temperature,
 					volumeEntries[i].Volume,
-					Math.Pow(volumeEntries[i].Volume, 1.0 / 3.0) / volumeAt300K - 1.0);
+					Math.Pow(volumeEntries[i].Volume, 1.0 / 3.0) / cubeRootVolumeAt300K - 1.0);
 			}
 
 			return new PhonopyThermalExpansion(volumeEntries);
