@@ -92,7 +92,7 @@ namespace Atomic.Interfaces.Yphon
                 for (int i = 0; i < branches; i++)
                     branchPoints.Add(new List<PhononDispersionPoint>());
 
-                double displacement = 0;
+                double distance = 0;
                 SpaceVector previousK = null;
                 foreach (string line in File.ReadLines(temp.Directory.AddFile("vdis.out").FullName))
                 {
@@ -104,11 +104,11 @@ namespace Atomic.Interfaces.Yphon
                     Vector frequencies = row.GetVector(4, branches);
 
                     if (previousK != null)
-                        displacement += SpaceVector.Norm(k - previousK);
+                        distance += SpaceVector.Norm(k - previousK);
                     previousK = k;
 
                     for (int i = 0; i < branches; i++)
-                        branchPoints[i].Add(new PhononDispersionPoint(new Position(result.FinalStructure.PrimitiveStructure.Lattice, k), displacement, frequencies[i]));
+                        branchPoints[i].Add(new PhononDispersionPoint(new Position(result.FinalStructure.PrimitiveStructure.Lattice, k), distance, frequencies[i]));
                 }
 
                 List<PhononDispersionBranch> branchs = new List<PhononDispersionBranch>();
@@ -141,17 +141,17 @@ namespace Atomic.Interfaces.Yphon
             MeanStatistics ms = new MeanStatistics();
             foreach (string line in File.ReadLines(file.FullName))
             {
-                string line2 = line.Trim();
-                while (line2.Contains("  "))
-                    line2 = line2.Replace("  ", " ");
+                string trimmed = line.Trim();
+                while (trimmed.Contains("  "))
+                    trimmed = trimmed.Replace("  ", " ");
 
-                if (line2 != "")
+                if (trimmed != "")
                 {
-                    string[] args = line2.Split(' ');
-                    double frequency = double.Parse(args[0], CultureInfo.InvariantCulture) / 1e12;
-                    double density = double.Parse(args[1], CultureInfo.InvariantCulture) * 1e12;
+                    string[] values = trimmed.Split(' ');
+                    double frequency = double.Parse(values[0], CultureInfo.InvariantCulture) / 1e12;
+                    double density = double.Parse(values[1], CultureInfo.InvariantCulture) * 1e12;
 
-                    if (frequency <= 0 && removeNegative != false)
+                    if (frequency <= 0 && removeNegative)
                         continue;
 
                     if (points.Count > 0)
